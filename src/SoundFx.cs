@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SoundFx : MonoBehaviour
+{	
+		public AudioClip ArrowSpecial;
+}
