@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Dbg = UnityEngine.Debug;
 
 // Wraps an Animator object and calls handlers when the current animator state changes or ends
 

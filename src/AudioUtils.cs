@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class AudioUtils
 {
-	public static void PlaySound( AudioSource source, AudioClip clip, float volume, bool pitchChange = true, bool interrupt = true )
+	public static void PlaySound( AudioSource source, AudioClip clip, float volume = 1.0f, bool pitchChange = true, bool interrupt = true )
 	{		
 		// Plays nothing when sound effects are off or when the source or clip is null.
 		if( !Persistence.Instance.GetSoundFx() ) return;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Game;
+using static Game;
 
 public class Decorations : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Dbg = UnityEngine.Debug;
 
 /// Receives animation events raised on this object
 public class EventReceiver : MonoBehaviour

@@ -845,7 +845,7 @@ public class Hero : MonoBehaviour,
 		}
 
 		// Sound
-		GameUISoundMessage.Trigger gameUiSoundTrigger = (defend == true) ? GameUISoundMessage.Trigger.DefenseUp : GameUISoundMessage.Trigger.DefenseDown;
+		GameUISoundMessage.Trigger gameUiSoundTrigger = (defend == true) ? GameUISoundMessage.Trigger.DefenseOn : GameUISoundMessage.Trigger.DefenseCanceled;
 		Game.Messenger.Publish(new GameUISoundMessage(gameUiSoundTrigger));
 
 		// Ranged specific
@@ -899,7 +899,7 @@ public class Hero : MonoBehaviour,
     public void Handle(EnemyDieMessage msg)
     {
         // Only applicable to enemies killed without the special attack
-        if (msg.mState == EnemyDieMessage.State.Killed && msg.mKilledBySpecial == false)
+        if (msg.mState == EnemyDieMessage.State.Fade && msg.mKilledBySpecial == false)
         {
             // Default charge when the message has no enemy.
             float chargeValue = 5.0f;

@@ -137,7 +137,7 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
 
     private CharacterCatalog.PrefabType GetPrefabTypeFromModelMode()
     {
-        return mMode == Mode.Hair ? CharacterCatalog.PrefabType.Hair : CharacterCatalog.PrefabType.Costume;
+        return mMode == Mode.Hair ? CharacterCatalog.PrefabType.Hair : CharacterCatalog.PrefabType.Body;
     }
 
     private string GetCostumeIdFromModelMode()
@@ -228,7 +228,7 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
 
     public void Handle(CharacterMenuMessages.CatalogNavButtonMessage msg)
     {
-        CharacterCatalog.PrefabType prefabType = mMode == Mode.Hair ? CharacterCatalog.PrefabType.Hair : CharacterCatalog.PrefabType.Costume;
+        CharacterCatalog.PrefabType prefabType = mMode == Mode.Hair ? CharacterCatalog.PrefabType.Hair : CharacterCatalog.PrefabType.Body;
 
         List<string> pl = GetSortedPrefabList(mData.mRigId, mData.mCharacterId, prefabType);
 
