@@ -7,9 +7,16 @@ using UnityEngine;
 
 public partial class GamePlayer
 {
+    /// <summary>A command typed wrong (missing or bad argument).</summary>
+    class UsageException : Exception
+    {
+        public UsageException(string message) : base(message) { }
+    }
+
     const float kSwipeStep = 20f;
 
     GameObject mPressed;
+    bool mTouching;
     bool mDragging;
     Vector3 mLastScreen;
 
@@ -38,14 +45,14 @@ public partial class GamePlayer
         {
             case "wait": Wait(Num(a, 1)); break;
             case "click": Click(PathArg(a)); break;
-            case "slide": Slide(PathArg(a, 2), Num(a, a.Length - 1)); break;
+            case "slide": Slide(PathArg(a, 1), Num(a, a.Length - 1)); break;
             case "key": Key(Arg(a, 1)); break;
             case "down": Down(Num(a, 1), Num(a, 2)); break;
             case "drag": Drag(Num(a, 1), Num(a, 2)); break;
             case "up": Up(Num(a, 1), Num(a, 2)); break;
-            case "tap": Down(Num(a, 1), Num(a, 2)); if (mPressed != null) { Step(1); Up(Num(a, 1), Num(a, 2)); } break;
-            case "swipe": Swipe(PathArg(a, 2), Num(a, a.Length - 1)); break;
-            case "color": PickColor(PathArg(a, 2), Arg(a, a.Length - 1)); break;
+            case "tap": Down(Num(a, 1), Num(a, 2)); if (mTouching) { Step(1); Up(Num(a, 1), Num(a, 2)); } break;
+            case "swipe": Swipe(PathArg(a, 1), Num(a, a.Length - 1)); break;
+            case "color": PickColor(PathArg(a, 1), Arg(a, a.Length - 1)); break;
             case "show": Show(); break;
             case "tree": Tree(a.Length > 1 ? PathArg(a) : null); break;
             case "quit": Close(); break;
@@ -57,7 +64,7 @@ public partial class GamePlayer
     {
         if (i >= a.Length || i < 1)
         {
-            throw new ArgumentException("missing argument");
+            throw new UsageException("missing argument (see the commands in README.md)");
         }
         return a[i];
     }
@@ -67,18 +74,18 @@ public partial class GamePlayer
         float v;
         if (!float.TryParse(Arg(a, i), NumberStyles.Float, kInv, out v))
         {
-            throw new ArgumentException("not a number: " + a[i]);
+            throw new UsageException("not a number: " + a[i]);
         }
         return v;
     }
 
-    /// <summary>The path argument: everything after the command, minus `trailing` value arguments.</summary>
-    static string PathArg(string[] a, int trailing = 1)
+    /// <summary>The path argument: the words after the command but the last `values` (a path may hold spaces).</summary>
+    static string PathArg(string[] a, int values = 0)
     {
-        int count = a.Length - 1 - (trailing - 1);
+        int count = a.Length - 1 - values;
         if (count < 1)
         {
-            throw new ArgumentException("missing path");
+            throw new UsageException("missing path");
         }
         return string.Join(" ", a, 1, count);
     }
@@ -250,7 +257,7 @@ public partial class GamePlayer
         cam = Camera.main;
         if (cam == null)
         {
-            throw new InvalidOperationException("no main camera");
+            throw new UsageException("no main camera to touch through");
         }
         Vector3 from = cam.transform.position;
         Vector3 to = new Vector3(x, 0f, z);
@@ -260,7 +267,7 @@ public partial class GamePlayer
 
     void Down(float x, float z)
     {
-        if (mPressed != null)
+        if (mTouching)
         {
             Up(x, z);
         }
@@ -272,6 +279,7 @@ public partial class GamePlayer
             Print("nothing to touch at " + x.ToString(kInv) + " " + z.ToString(kInv));
             return;
         }
+        mTouching = true;
         mDragging = false;
         Print("touch " + PathOf(mPressed.transform));
         NGUIPlayer.Press(mPressed, true, ray, cam);
@@ -284,9 +292,20 @@ public partial class GamePlayer
         return Physics.Raycast(ray, out hit) ? hit.collider.gameObject : null;
     }
 
+    /// <summary>The pressed object, as NGUI sends drags and the release to it; if it has gone meanwhile,
+    /// the object now under the finger.</summary>
+    GameObject Pressed(Ray ray)
+    {
+        if (mPressed == null)
+        {
+            mPressed = Under(ray);
+        }
+        return mPressed;
+    }
+
     void Drag(float x, float z)
     {
-        if (!mDragging && mPressed == null)
+        if (!mTouching)
         {
             Print("drag: no touch is down");
             return;
@@ -294,40 +313,40 @@ public partial class GamePlayer
         Vector3 last = mLastScreen;
         Camera cam;
         Ray ray = TouchRay(x, z, out cam);
-        if (mPressed == null)
+        GameObject go = Pressed(ray);
+        if (go == null)
         {
-            mPressed = Under(ray);
+            return;
         }
         if (!mDragging)
         {
             mDragging = true;
-            NGUIPlayer.DragStart(mPressed, ray, cam);
+            NGUIPlayer.DragStart(go, ray, cam);
         }
-        if (mPressed != null)
-        {
-            NGUIPlayer.Drag(mPressed, mLastScreen - last, ray, cam);
-        }
+        NGUIPlayer.Drag(go, mLastScreen - last, ray, cam);
     }
 
     void Up(float x, float z)
     {
-        if (mPressed == null)
+        if (!mTouching)
         {
             Print("up: no touch is down");
             return;
         }
         Camera cam;
         Ray ray = TouchRay(x, z, out cam);
-        GameObject go = mPressed != null ? mPressed : Under(ray);
+        GameObject go = Pressed(ray);
+        mTouching = false;
         mPressed = null;
-        if (mDragging && go != null)
+        if (go == null)
+        {
+            return;
+        }
+        if (mDragging)
         {
             NGUIPlayer.DragEnd(go, ray, cam);
         }
         mDragging = false;
-        if (go != null)
-        {
-            NGUIPlayer.Press(go, false, ray, cam);
-        }
+        NGUIPlayer.Press(go, false, ray, cam);
     }
 }

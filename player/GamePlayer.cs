@@ -125,11 +125,16 @@ public partial class GamePlayer
         {
             Execute(commandLine);
         }
+        catch (UsageException e)
+        {
+            Print("error: " + e.Message);
+        }
         catch (Exception e)
         {
+            // A script's exception in a handler the command ran: reported as the engine reports them.
             Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-            Print("error: " + inner.GetType().Name + ": " + inner.Message);
-            Print(inner.StackTrace == null ? "" : inner.StackTrace.Split('\n')[0].Trim());
+            Print("Exception: " + inner.GetType().Name + ": " + inner.Message);
+            Print("  " + (inner.StackTrace ?? "").Split('\n')[0].Trim());
         }
         return string.Join("\n", mOutput.GetRange(first, mOutput.Count - first));
     }

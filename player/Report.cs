@@ -41,10 +41,6 @@ public partial class GamePlayer
                 }
             }
         }
-        else
-        {
-            Print("tutorial " + Tutorial.Instance.GetStage());
-        }
         List<string> panels = new List<string>();
         List<Transform> all = new List<Transform>();
         foreach (Transform root in Roots())

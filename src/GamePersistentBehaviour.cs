@@ -6,7 +6,10 @@ using UnityEngine;
 public class GamePersistentBehaviour : MonoBehaviour,
     IHandle<AchievementMessage>,
     IHandle<ScreenOrientationLockChangeMessage>,
-    IHandle<ConnectionResultMessage>
+    IHandle<ConnectionResultMessage>,
+    IHandle<ShowGoogleSignInMessage>,
+    IHandle<ShowPopupMessage>,
+    IHandle<MenuSoundMessage>
 {
     /// <summary>
     /// Persists across scenes and forwards achievement, orientation and connection messages to the
@@ -50,6 +53,14 @@ public class GamePersistentBehaviour : MonoBehaviour,
     public string HeroBaseName = "hero";
 
     public bool DebugIAPUnlocked = true;
+
+    public GameObject PrefabSignInPanel;
+    public GameObject PrefabPopupPanel;
+    /// <summary>
+    /// One clip for each MenuSoundMessage.Trigger, in the enum's order; played on this object's
+    /// AudioSource.
+    /// </summary>
+    public AudioClip[] MenuSounds;
 
     private CustomCharacterDataEx mData;
 
@@ -105,6 +116,30 @@ public class GamePersistentBehaviour : MonoBehaviour,
         {
             // A failed connection leaves an earlier permission in place.
             Persistence.Instance.SetPermitOnline(true);
+        }
+    }
+
+    public void Handle(ShowGoogleSignInMessage msg)
+    {
+        // OK on the panel signs in and then carries out the action (leaderboard, achievements).
+        GameObject panel = NGUITools.AddChild(FindObjectOfType<UIRoot>().gameObject, PrefabSignInPanel);
+        panel.GetComponent<NativeSignInPanel>().SetPostSignInAction(msg.mAction);
+    }
+
+    public void Handle(ShowPopupMessage msg)
+    {
+        PopupPanel panel = NGUITools.AddChild(FindObjectOfType<UIRoot>().gameObject, PrefabPopupPanel).GetComponent<PopupPanel>();
+        panel.SetTitle(msg.mTitle);
+        panel.SetMessage(msg.mMessage);
+    }
+
+    public void Handle(MenuSoundMessage msg)
+    {
+        int index = (int)msg.mTrigger;
+        if (MenuSounds != null && index < MenuSounds.Length)
+        {
+            // AudioUtils leaves it silent when sound effects are off.
+            AudioUtils.PlaySound(GetComponent<AudioSource>(), MenuSounds[index], 1.0f, false);
         }
     }
 

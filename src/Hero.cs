@@ -16,6 +16,7 @@ public class Hero : MonoBehaviour,
     IHandle<HeroChangeWeaponMessage>,
     IHandle<EnemyStrikeMessage>,
     IHandle<ChangeWeaponMessage>,
+    IHandle<HeroToggleWeaponMessage>,
     IHandle<HeroChargeMessage>,
     IHandle<HeroDefendMessage>,
     IHandle<HeadControlMessage>
@@ -814,6 +815,16 @@ public class Hero : MonoBehaviour,
         // The switch itself happens later in ToggleWeapon; here only the request is stored and the
         // animation started.
         PlayAnim(kAnimTriggerChangeWeapon);
+    }
+
+
+    public void Handle(HeroToggleWeaponMessage msg)
+    {
+        // The T key asks for the other weapon, by the same path as the weapon buttons.
+        if (mWeapon != null)
+        {
+            Handle(new ChangeWeaponMessage(mWeapon.Type == Weapon.WeaponType.Melee ? Weapon.WeaponType.Range : Weapon.WeaponType.Melee));
+        }
     }
 
 

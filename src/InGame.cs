@@ -12,7 +12,8 @@ public class InGame : MenuBase,
 	IHandle<HeroChargeLockMessage>,
     IHandle<HeroProjectileMessage>,
 	IHandle<HeroRangedWeaponMessage>,
-    IHandle<HeroDefenseMessage>
+    IHandle<HeroDefenseMessage>,
+    IHandle<PositionDownMessage>
 {
     public static Color kColorSpecialActive = NGUIMath.HexToColor(0xFFDBE3FFu);
     public static Color kColorSpecialInactive = NGUIMath.HexToColor(0x434969FFu);

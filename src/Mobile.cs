@@ -28,6 +28,7 @@ public class Mobile : MonoBehaviour
 	public enum PostSignInAction { None, Leaderboard, Achievements, }
 
 	private IMobile mMobileImpl = null;
+	private MobileIAP mIAP = null;
 	Texture2D mScreenshot;
 	private PostSignInAction mPostSignInAction = PostSignInAction.None;
 
@@ -63,6 +64,10 @@ public class Mobile : MonoBehaviour
 
 			mMobileImpl.SetLeaderboardId(LeaderboardId);
 		}
+
+		// The store check: connects to billing and looks up what the player owns.
+		mIAP = new MobileIAP();
+		mIAP.Init();
 	}
 
 	// Only to be invoked on app shutdown.

@@ -71,9 +71,9 @@ public static class Build
     }
 
     /// <summary>A HUD button with the "Background" sprite the in-game menu tints.</summary>
-    public static UIButton IconButton(GameObject parent, string name, MonoBehaviour target, string method)
+    public static UIButton IconButton(GameObject parent, string name)
     {
-        UIButton button = Button(parent, name, target, method);
+        UIButton button = Button(parent, name, null, null);
         Sprite(button.gameObject, "Background", name.ToLowerInvariant());
         return button;
     }

@@ -42,6 +42,7 @@ public partial class Scenes
         crane.AddComponent<CameraController>();
         GameObject lights = Go("Lights");
         Light sun = World(crane.transform.position, crane, lights);
+        crane.transform.GetChild(0).gameObject.AddComponent<UICamera>();    // touches on the world's colliders
         sun.shadows = LightShadows.Hard;
         Light spot = Go("Spotlight", lights, 0f, 6f, 0f).AddComponent<Light>();
         spot.gameObject.SetActive(false);
@@ -90,7 +91,7 @@ public partial class Scenes
         gb.ScreenshotTexture = new RenderTexture(512, 512, 24);
         gb.ScreenshotWatermarkTexture = new RenderTexture(512, 512, 24);
         gb.ScreenshotWatermark = Art.Texture(128, 32, "watermark");
-        gb.DebugFilters = new string[] { "achievements", "character" };
+        gb.DebugFilters = new string[0];    // no filter: every debug channel shows
     }
 
     void GamePrefabs()
@@ -103,9 +104,9 @@ public partial class Scenes
         mCoin = Art.Model("CoinLoot", Color.yellow);
         mArrows = Art.Model("ArrowLoot", Color.grey);
         Items();
-        foreach (Object item in mItems.Values)
+        foreach (GameObject item in mItems.Values)
         {
-            Art.RegisterModel(((GameObject)item).GetComponent<Weapon>().GetResourcePath());
+            Art.RegisterModel(item.GetComponent<Weapon>().GetResourcePath());
         }
         Enemies();
         mHero = Hero();
@@ -172,18 +173,19 @@ public partial class Scenes
 
         // Weapon buttons get their onClick bindings from InGame.Start.
         GameObject weapons = Go("WeaponsBin", go);
-        IconButton(weapons, "MeleeButton", null, null);
-        UIButton range = IconButton(weapons, "RangeButton", null, null);
+        IconButton(weapons, "MeleeButton");
+        UIButton range = IconButton(weapons, "RangeButton");
         Label(Go("Counter", range.gameObject), "CountLabel", "0");
-        UIButton special = IconButton(weapons, "SpecialButton", null, null);
+        UIButton special = IconButton(weapons, "SpecialButton");
         Bar(special.gameObject, "Meter", 0f);
         Sprite(special.gameObject, "Meter_bg", "meter_bg");
-        UIButton defense = IconButton(weapons, "DefenseButton", null, null);
+        UIButton defense = IconButton(weapons, "DefenseButton");
         Sprite(defense.gameObject, "Background_Spiral", "defense_spiral");
         Bar(defense.gameObject, "Meter");
         Sprite(weapons, "TutorialHand", "tutorial_hand");
 
         Go("LootIcons", go);
+        Sprite(go, "Plus", "touch_plus");
         Label(go, "BuildLabel", "");
         GameObject shot = Inactive(Go("Screenshot", go));
         Label(Go("SquareContainer", Go("Panel", shot)), "KillCount", "0");

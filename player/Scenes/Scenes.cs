@@ -17,7 +17,8 @@ public partial class Scenes
         }
     }
 
-    /// <summary>The persistent object (GamePersistentBehaviour, its Mobile, Analytics), made once and kept across scenes.</summary>
+    /// <summary>The persistent object (GamePersistentBehaviour with its sign-in and popup panels and menu
+    /// sounds, its Mobile, Analytics), made once and kept across scenes.</summary>
     static void Persistent()
     {
         if (Object.FindObjectOfType<GamePersistentBehaviour>() != null)
@@ -25,7 +26,25 @@ public partial class Scenes
             return;
         }
         GameObject go = Go("_Persistent");
-        go.AddComponent<GamePersistentBehaviour>();
+        GamePersistentBehaviour gp = go.AddComponent<GamePersistentBehaviour>();
+        GameObject signIn = Prefab("NativeSignInPanel");
+        NativeSignInPanel sp = signIn.AddComponent<NativeSignInPanel>();
+        Window(signIn, "SIGN IN", "Sign in to Google Play Games for leaderboards and achievements?");
+        Button(signIn, "OKButton", sp, "OnOK", "SIGN IN");
+        Button(signIn, "CancelButton", sp, "OnCancel", "NOT NOW");
+        gp.PrefabSignInPanel = signIn;
+        GameObject popup = Prefab("PopupPanel");
+        PopupPanel pp = popup.AddComponent<PopupPanel>();
+        Window(popup, "", "");
+        Button(popup, "OKButton", pp, "OnOK", "OK");
+        gp.PrefabPopupPanel = popup;
+        string[] triggers = System.Enum.GetNames(typeof(MenuSoundMessage.Trigger));
+        gp.MenuSounds = new AudioClip[triggers.Length];
+        for (int i = 1; i < triggers.Length; i++)
+        {
+            gp.MenuSounds[i] = Art.Sound("menu_" + triggers[i].ToLowerInvariant(), 0.3f);
+        }
+        go.AddComponent<AudioSource>();
         go.AddComponent<Mobile>();
         go.AddComponent<Analytics>();
         Object.DontDestroyOnLoad(go);

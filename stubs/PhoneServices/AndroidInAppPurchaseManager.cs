@@ -44,6 +44,12 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
     public static event Action<BillingResult> ActionBillingSetupFinished;
     public static event Action<BillingResult> ActionRetrieveProducsFinished;
 
+    static AndroidInAppPurchaseManager()
+    {
+        // A new start in the same process begins without the last one's listeners.
+        PlayerRuntime.Resetting += () => { ActionProductPurchased = null; ActionProductConsumed = null; ActionBillingSetupFinished = null; ActionRetrieveProducsFinished = null; };
+    }
+
     private readonly AndroidInventory mInventory = new AndroidInventory();
     private bool mConnected;
 

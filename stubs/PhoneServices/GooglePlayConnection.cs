@@ -25,6 +25,12 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
     public static event Action ActionPlayerDisconnected;
     public static event Action<GPConnectionState> ActionConnectionStateChanged;
 
+    static GooglePlayConnection()
+    {
+        // A new start in the same process begins without the last one's listeners.
+        PlayerRuntime.Resetting += () => { ActionConnectionResultReceived = null; ActionPlayerDisconnected = null; ActionConnectionStateChanged = null; };
+    }
+
     private GPConnectionState mState = GPConnectionState.STATE_DISCONNECTED;
 
     public static GPConnectionState State

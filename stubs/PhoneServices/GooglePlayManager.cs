@@ -83,6 +83,12 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
     public static event Action<GooglePlayResult> ActionLeaderboardsLoaded;
     public static event Action<GooglePlayResult> ActionAchievementsLoaded;
 
+    static GooglePlayManager()
+    {
+        // A new start in the same process begins without the last one's listeners.
+        PlayerRuntime.Resetting += () => { ActionLeaderboardsLoaded = null; ActionAchievementsLoaded = null; };
+    }
+
     private readonly Dictionary<string, long> mBest = new Dictionary<string, long>();
     private readonly Dictionary<string, GPLeaderBoard> mBoards = new Dictionary<string, GPLeaderBoard>();
     private bool mBoardsLoaded;

@@ -67,6 +67,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool mStarted;
+        internal int mAwakeOrder;       // when its Awake returned: Start runs in that order
         internal bool mHasCoroutines;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }

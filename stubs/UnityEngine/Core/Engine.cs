@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static int mSuspend;          // > 0 while a scene is built or a copy is made: no Awake
         internal static string mPendingScene;  // requested by Application.LoadLevel, loaded after the frame
         static bool mQuitSent;
+        static int mAwakeCount;
         static readonly Dictionary<(Type, string, int), MethodInfo> mMethods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Dictionary<Type, bool> mTickTypes = new Dictionary<Type, bool>();
 
@@ -109,7 +110,10 @@ namespace UnityEngine
                 {
                     c.mAwoken = true;
                     if (c is MonoBehaviour mb)
+                    {
                         Message(mb, "Awake");
+                        mb.mAwakeOrder = ++mAwakeCount;
+                    }
                     live = !go.mDestroying && go.activeInHierarchy;
                 }
                 if (c is Behaviour b)
@@ -228,13 +232,19 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Time.Advance(dt);
-            for (int i = 0; i < mBehaviours.Count; i++)
+            // Starts go in the order the Awakes returned, so a hero made in another script's Awake
+            // starts before that script; behaviours made by a Start start in the same pass.
+            List<MonoBehaviour> starting;
+            while ((starting = mBehaviours.FindAll(b => b.mRunning && !b.mStarted)).Count > 0)
             {
-                MonoBehaviour b = mBehaviours[i];
-                if (b.mRunning && !b.mStarted)
+                starting.Sort((x, y) => x.mAwakeOrder.CompareTo(y.mAwakeOrder));
+                foreach (MonoBehaviour b in starting)
                 {
-                    b.mStarted = true;
-                    Message(b, "Start");
+                    if (b.mRunning && !b.mStarted)
+                    {
+                        b.mStarted = true;
+                        Message(b, "Start");
+                    }
                 }
             }
             RunPhase("Update");
@@ -258,6 +268,10 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in mBehaviours.ToArray())
                     if (b.mRunning)
                         Message(b, "OnApplicationQuit");
+                // Then the app's objects go, as when the app closes (OnDestroy saves what they keep).
+                foreach (GameObject go in mObjects.ToArray())
+                    if (go.InScene && go.mTransform.mParent == null)
+                        DestroyNow(go);
                 PlayerPrefs.Save();
             }
             if (mPendingScene != null)
