@@ -259,6 +259,7 @@ public class MonsterManager : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<
         foreach (Renderer renderer in renderers)
         {
             ShadowManager.SetRendererShadows(renderer);
+            ShaderManager.SetShaderQuality(renderer);
         }
 
         Color color = GetRandomColor();

@@ -44,9 +44,9 @@ IHandle<ShadowQualityMessage>
 
     void UpdateShadowQuality(int level)
     {
-        // Skips the quality change when the level matches the stored one, so at boot the stored
-        // level is never reapplied.
-        if (Persistence.Instance.GetShadowQuality() != level)
+        // Skips the quality change when the level is already in force; at boot the stored level
+        // is applied.
+        if (QualitySettings.GetQualityLevel() != level)
         {
             QualitySettings.SetQualityLevel(level);
             Persistence.Instance.SetShadowQuality(level);

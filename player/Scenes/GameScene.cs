@@ -162,8 +162,8 @@ public partial class Scenes
         Label(Go("CoinIcon", stats), "CoinCount", "0");
         UILabel best = Label(stats, "HiScoreLabel", "BEST");
         TweenAlpha fade = best.gameObject.AddComponent<TweenAlpha>();
-        fade.from = 0f;
-        fade.to = 1f;
+        fade.from = 1f;     // shown, then faded out (HiScoreLabel plays forward to hide, reverse to show)
+        fade.to = 0f;
         fade.enabled = false;
         TweenScale pulse = best.gameObject.AddComponent<TweenScale>();
         pulse.to = new Vector3(1.2f, 1.2f, 1f);

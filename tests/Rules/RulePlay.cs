@@ -9,11 +9,22 @@ namespace Tests.Rules
 {
     static class RulePlay
     {
+        // Each test's data folder lives under one root, emptied once a run.
+        static readonly string sRoot = EmptyRoot();
+
+        static string EmptyRoot()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "horde-rule-tests");
+            if (Directory.Exists(root))
+            {
+                Directory.Delete(root, true);
+            }
+            return root;
+        }
+
         public static string NewDataDir()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "horde-rules-" + System.Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
+            return Directory.CreateDirectory(Path.Combine(sRoot, System.Guid.NewGuid().ToString("N"))).FullName;
         }
 
         /// <summary>The main menu after the splash.</summary>
@@ -71,6 +82,16 @@ namespace Tests.Rules
                 p.Run("wait 0.25");
             }
             Game.Messenger.Unsubscribe(dies);
+        }
+
+        /// <summary>The debug panel's Force Die (a debug build's pause menu); the hero starts dying.</summary>
+        public static void ForceDie(GamePlayer p)
+        {
+            GameDebug.Instance.SetGodMode(false);
+            p.Run("click PauseButton");
+            p.Run("click DebugButton");
+            p.Run("wait 0.1");
+            p.Run("click ForceDieButton");
         }
 
         public static Recorder<T> Record<T>()
