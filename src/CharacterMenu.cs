@@ -273,8 +273,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 	}
 
 	/// <summary>
-	/// Reads mCharData, not its argument. A null mCharData makes charOk false, but the hair and
-	/// body lines still dereference it.
+	/// Reads mCharData, not its argument. A null mCharData makes charOk false, and then the hair
+	/// and body lines don't read it.
 	/// </summary>
 	bool IsFullyEntitled(CustomCharacterDataEx charData)
 	{
@@ -284,8 +284,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 		int count;
 		
 		charOk = (mCharData != null) ? EntitlementManager.Instance.IsEntitledToCharacter(mCharData.mRigId, mCharData.mCharacterId, out count) : false;
-		hairOk = EntitlementManager.Instance.IsEntitledToCostume(mCharData.mRigId, mCharData.mCharacterId, mCharData.mHairCostumeId, CharacterCatalog.PrefabType.Hair, out count);
-		bodyOk = EntitlementManager.Instance.IsEntitledToCostume(mCharData.mRigId, mCharData.mCharacterId, mCharData.mBodyCostumeId, CharacterCatalog.PrefabType.Body, out count);
+		hairOk = charOk && EntitlementManager.Instance.IsEntitledToCostume(mCharData.mRigId, mCharData.mCharacterId, mCharData.mHairCostumeId, CharacterCatalog.PrefabType.Hair, out count);
+		bodyOk = charOk && EntitlementManager.Instance.IsEntitledToCostume(mCharData.mRigId, mCharData.mCharacterId, mCharData.mBodyCostumeId, CharacterCatalog.PrefabType.Body, out count);
 		
 		return charOk && hairOk && bodyOk;
 	}
