@@ -27,6 +27,7 @@ public partial class Scenes
         }
         GameObject go = Go("_Persistent");
         GamePersistentBehaviour gp = go.AddComponent<GamePersistentBehaviour>();
+        gp.DebugIAPUnlocked = false;    // the product is never bought here, and no debug start unlocks it
         GameObject signIn = Prefab("NativeSignInPanel");
         NativeSignInPanel sp = signIn.AddComponent<NativeSignInPanel>();
         Window(signIn, "SIGN IN", "Sign in to Google Play Games for leaderboards and achievements?");
