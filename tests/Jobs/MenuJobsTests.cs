@@ -13,22 +13,9 @@ namespace Tests.Jobs
     {
         const string kStoreCheck = "Connection Response0 Setup successful";
 
-        static GamePlayer CharacterMenu(int seed, string data = null)
-        {
-            GamePlayer p = RulePlay.Menu(seed, data);
-            p.Run("click PlayButton");
-            p.Run("wait 0.5");
-            return p;
-        }
-
         static string All(GamePlayer p)
         {
             return string.Join("\n", p.Output);
-        }
-
-        static string Prefs(string data)
-        {
-            return File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
         }
 
         static UIButton Button(GamePlayer p, string path)
@@ -149,7 +136,7 @@ namespace Tests.Jobs
             p.Run("click ResetTutorialButton");
             p.Run("click DoneButton");
 
-            string prefs = Prefs(data);
+            string prefs = RulePlay.Prefs(data);
             foreach (string saved in new[] { "soundfx\t0", "shadowcast\t0", "shadowreceive\t0", "shaderquality\t0", "tutorial\t0", "orientation\t" + (int)ScreenOrientation.Portrait })
             {
                 Assert.Contains("\t" + saved + "\n", prefs.Replace("\r", ""));
@@ -170,7 +157,7 @@ namespace Tests.Jobs
         [Fact]
         public void Job05_CharacterMenu()
         {
-            GamePlayer p = CharacterMenu(105);
+            GamePlayer p = RulePlay.CharacterMenu(105);
             Transform table = GameObject.Find("TurnTableCenter").transform;
             Assert.Equal(3, table.childCount);
             Assert.Equal("01", Front().mCharacterId);
@@ -235,7 +222,7 @@ namespace Tests.Jobs
             Assert.Contains("CharacterIAP/PriceLabel \"12\"", p.Run("show"));
             Assert.Contains("the button is disabled", p.Run("click CharacterIAP"));
             p.Close();
-            string prefs = Prefs(data).Replace("\r", "");
+            string prefs = RulePlay.Prefs(data).Replace("\r", "");
             Assert.Contains("\tA.01.03.b\t0\n", prefs);
             Assert.Contains("\tcoins\t" + (coins - 6) + "\n", prefs);
             Assert.Contains("\tA.03\t12\n", prefs);
@@ -290,7 +277,7 @@ namespace Tests.Jobs
         [Fact]
         public void Job18_Analytics()
         {
-            GamePlayer p = CharacterMenu(118);
+            GamePlayer p = RulePlay.CharacterMenu(118);
             Assert.Contains("analytics: tracking started", All(p));
             Assert.Contains("analytics: event CHARMENU/PLAY/A.01.01.01.01 value 0", p.Run("click Button_Next"));
             p.Run("wait 7");
@@ -302,7 +289,7 @@ namespace Tests.Jobs
         public void CharacterLook_IsSavedToCharactersCfg_AndReadBackAtTheNextStart()
         {
             string data = RulePlay.NewDataDir();
-            GamePlayer p = CharacterMenu(111, data);
+            GamePlayer p = RulePlay.CharacterMenu(111, data);
             p.Run("click EyeArrowRight");
             p.Run("click CostumeTab");
             p.Run("click CostumeSwatch");
@@ -321,7 +308,7 @@ namespace Tests.Jobs
             Assert.Contains("\"A.01\":\"02.231C16FF.01.D3AF79FF.01.FFFF\"", File.ReadAllText(Path.Combine(data, "characters.cfg")));
             p.Close();
 
-            p = CharacterMenu(111, data);
+            p = RulePlay.CharacterMenu(111, data);
             Assert.Equal(("02", Color.blue), (Front().mHairCostumeId, Front().mCostumeColor));
             Assert.Contains("ItemIndex \"2/3\"", p.Run("show"));
         }
@@ -329,7 +316,7 @@ namespace Tests.Jobs
         [Fact]
         public void LockedCostume_WithoutCoins_CanNeitherBeBoughtNorPlayed()
         {
-            GamePlayer p = CharacterMenu(112);
+            GamePlayer p = RulePlay.CharacterMenu(112);
             p.Run("click CostumeTab");
             p.Run("click EyeArrowLeft");
             Assert.Contains("GetButton/CoinPrice \"6\"", p.Run("show"));

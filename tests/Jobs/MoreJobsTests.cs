@@ -25,11 +25,6 @@ namespace Tests.Jobs
             return string.Join("\n", p.Output.Skip(first));
         }
 
-        static string Prefs()
-        {
-            return File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
-        }
-
         static Renderer[] EnemyRenderers()
         {
             return Game.Instance.GetActiveEnemies().SelectMany(e => e.GetComponentsInChildren<Renderer>()).ToArray();
@@ -246,7 +241,7 @@ namespace Tests.Jobs
             p.Run("click SettingsButton");
             p.Run("wait 0.1");
             p.Run("click SoundFXToggle");
-            Assert.Contains("soundfx\t0", Prefs());
+            Assert.Contains("soundfx\t0", RulePlay.Prefs(Application.persistentDataPath));
 
             int first = p.Output.Count;
             p.Run("click DoneButton");

@@ -8,18 +8,10 @@ namespace Tests.Rules
 {
     public class EntitlementRulesTests
     {
-        static GamePlayer CharacterMenu(int seed, string data = null)
-        {
-            GamePlayer p = RulePlay.Menu(seed, data);
-            p.Run("click PlayButton");
-            p.Run("wait 0.5");
-            return p;
-        }
-
         [Fact]
         public void LoadingTheCatalog_LocksPricedItemsAtTheirPrice_UnderKeysWithoutMarkers()
         {
-            CharacterMenu(21);
+            RulePlay.CharacterMenu(21);
             EntitlementManager em = EntitlementManager.Instance;
             int price;
 
@@ -44,13 +36,13 @@ namespace Tests.Rules
         public void AnUnboughtItem_IsRepricedFromTheManifestAtTheNextLoad()
         {
             string data = RulePlay.NewDataDir();
-            GamePlayer p = CharacterMenu(22, data);
+            GamePlayer p = RulePlay.CharacterMenu(22, data);
             // As an older manifest with another price would have left it.
             EntitlementManager.Instance.SaveCharacterEntitlementState("A", "03_@15");
             Assert.Equal(15, PlayerPrefs.GetInt("A.03"));
             p.Close();
 
-            CharacterMenu(22, data);
+            RulePlay.CharacterMenu(22, data);
             int price;
             Assert.False(EntitlementManager.Instance.IsEntitledToCharacter("A", "03_@12", out price));
             Assert.Equal(12, price);
@@ -59,7 +51,7 @@ namespace Tests.Rules
         [Fact]
         public void OccasionCostume_IsOfferedOnlyWhileItsOccasionRuns()
         {
-            CharacterMenu(23);
+            RulePlay.CharacterMenu(23);
             CharacterMenu menu = Object.FindObjectOfType<CharacterMenu>();
             CostumeObjectMap bodies = menu.Catalog.GetPrefabsOfType("A", "01", Type.Body, menu.Filter);
             Occasion now = OccasionManager.Instance.GetCurrentOccasion();

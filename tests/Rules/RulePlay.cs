@@ -36,6 +36,21 @@ namespace Tests.Rules
             return p;
         }
 
+        /// <summary>The character menu, opened from the main menu.</summary>
+        public static GamePlayer CharacterMenu(int seed, string data = null)
+        {
+            GamePlayer p = Menu(seed, data);
+            p.Run("click PlayButton");
+            p.Run("wait 0.5");
+            return p;
+        }
+
+        /// <summary>The player prefs file of a data folder.</summary>
+        public static string Prefs(string data)
+        {
+            return File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+        }
+
         /// <summary>In game with the first character, input allowed.</summary>
         public static GamePlayer InGame(int seed, string data = null, bool debug = false)
         {
