@@ -204,13 +204,19 @@ namespace Tests.Jobs
         [Fact]
         public void Job19_Occasions()
         {
+            // Today's date decides, as in the game: on most days no occasion runs.
             GamePlayer p = RulePlay.Menu(191);
+            bool occasion = OccasionManager.Instance.GetCurrentOccasion() != null;
             Assert.NotNull(p.Find("MainMenu/Title/Horde"));
-            Assert.Null(p.Find("MainMenu/Title/OccasionGraphic"));
+            Assert.Equal(occasion, p.Find("MainMenu/Title/OccasionGraphic") != null);
 
             p.Run("click PlayButton");
             p.Run("wait 0.5");
-            Assert.Null(p.Find("SelectPanelPortrait/Occasion"));
+            Assert.Equal(occasion, p.Find("SelectPanelPortrait/Occasion") != null);
+            if (occasion)
+            {
+                return;
+            }
             p.Run("click CostumeTab");
             p.Run("wait 0.5");
             string costumes = "";
