@@ -92,6 +92,9 @@ public partial class GamePlayer
             UnityEngine.Random.InitState(mOptions.Seed.Value);
         }
         PlayerRuntime.DefineLayer(Scenes.kEnemyLayer, "EnemyCapsuleColliders");
+        // The incremental achievements' steps, as set up on the play console.
+        GooglePlayManager.AchievementTotalSteps[Mobile.Achievement_Alamo] = Mobile.Achievement_Alamo_Total;
+        GooglePlayManager.AchievementTotalSteps[Mobile.Achievement_Thermopylae] = Mobile.Achievement_Thermopylae_Total;
         mScenes = new Scenes();
         PlayerRuntime.SceneBuilder = mScenes.BuildScene;
         Art.RegisterAll();

@@ -338,8 +338,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 
 		}
 
-		// Play is enabled after any purchase without re-checking the other items.
-		AllowAdvance(true);
+		bool allow = IsFullyEntitled(mCharData);
+		AllowAdvance(allow);
 
 		// The character just purchased the character/costume. Decrement their bank.
 		int currentCoins = Persistence.Instance.GetCoins();

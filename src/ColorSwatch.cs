@@ -74,6 +74,12 @@ public class ColorSwatch : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
 
 	public void Handle(CharacterMenuMessages.SelectedCharacterUpdateMessage msg)
 	{
+		// An update with no character leaves the swatch as it was.
+		if(msg.mCustomChar == null)
+		{
+			return;
+		}
+
 		Color color;
 		switch(SwatchCategory)
 		{

@@ -85,7 +85,7 @@ public class IAPMenu : MonoBehaviour
         if(mAudio != null)
         {
             AudioClip c = purchased ? PurchaseAudio : CancelAudio;
-            mAudio.PlayOneShot(c);
+            AudioUtils.PlaySound(mAudio, c, 1.0f, false);
         }
     }
 }

@@ -174,7 +174,7 @@ public class SelectionContainer : MonoBehaviour,
 
       if (mAudio != null)
       {
-        mAudio.PlayOneShot(PurchaseAudio);
+        AudioUtils.PlaySound(mAudio, PurchaseAudio, 1.0f, false);
       }
     }
   }

@@ -97,6 +97,9 @@ public class SpecialBlowout : MonoBehaviour,
 
   public void Handle(CharacterMenuMessages.SelectedCharacterUpdateMessage msg)
   {
+    // An update with no character leaves the arrow as it was.
+    if (msg.mCustomChar == null) { return; }
+
     bool isSpecial = CharacterCatalog.IsAnyItemSpecialOccasion(msg.mCustomChar);
     UpdateArrowVisibility(isSpecial);
   }

@@ -158,6 +158,7 @@ namespace Tests.Jobs
         public void Job05_CharacterMenu()
         {
             GamePlayer p = RulePlay.CharacterMenu(105);
+            Assert.DoesNotContain("Exception", All(p));
             Transform table = GameObject.Find("TurnTableCenter").transform;
             Assert.Equal(3, table.childCount);
             Assert.Equal("01", Front().mCharacterId);
@@ -204,8 +205,10 @@ namespace Tests.Jobs
             p.Run("click CharactersButton");
             p.Run("wait 1");
             Assert.Contains("CoinBank/CoinsLabel \"" + coins + "\"", p.Run("show"));
-            p.Run("click CostumeTab");
             p.Run("click EyeArrowLeft");
+            p.Run("click CostumeTab");
+            p.Run("click EyeArrowRight");
+            p.Run("click EyeArrowRight");
             Assert.True(Button(p, "GetButton").isEnabled);
             p.Run("click GetButton");
             p.Run("wait 0.1");
@@ -215,6 +218,13 @@ namespace Tests.Jobs
             string shown = p.Run("show");
             Assert.Contains("CoinBank/CoinsLabel \"" + (coins - 6) + "\"", shown);
             Assert.DoesNotContain("GetButton", shown);
+            // The chosen hair is still locked.
+            Assert.False(Button(p, "Button_Next").isEnabled);
+            p.Run("click FaceTab");
+            p.Run("click GetButton");
+            p.Run("wait 0.1");
+            p.Run("click ConfirmUnlockPanel/OKButton");
+            p.Run("wait 2");
             Assert.True(Button(p, "Button_Next").isEnabled);
 
             p.Run("swipe TouchPanel -400");
@@ -224,7 +234,7 @@ namespace Tests.Jobs
             p.Close();
             string prefs = RulePlay.Prefs(data).Replace("\r", "");
             Assert.Contains("\tA.01.03.b\t0\n", prefs);
-            Assert.Contains("\tcoins\t" + (coins - 6) + "\n", prefs);
+            Assert.Contains("\tcoins\t" + (coins - 12) + "\n", prefs);
             Assert.Contains("\tA.03\t12\n", prefs);
         }
 
@@ -310,7 +320,9 @@ namespace Tests.Jobs
 
             p = RulePlay.CharacterMenu(111, data);
             Assert.Equal(("02", Color.blue), (Front().mHairCostumeId, Front().mCostumeColor));
-            Assert.Contains("ItemIndex \"2/3\"", p.Run("show"));
+            // While an occasion runs, its costume is offered too.
+            string count = OccasionManager.Instance.GetCurrentOccasion() != null ? "4" : "3";
+            Assert.Contains("ItemIndex \"2/" + count + "\"", p.Run("show"));
         }
 
         [Fact]

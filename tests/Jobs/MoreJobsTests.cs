@@ -270,8 +270,18 @@ namespace Tests.Jobs
             p.Run("click DoneButton");
             p.Close();
 
-            p = RulePlay.InGame(203, Application.persistentDataPath);
-            p.Run("wait 5");
+            p = RulePlay.Menu(203, Application.persistentDataPath);
+            Persistence.Instance.SetCoins(6);
+            p.Run("click PlayButton");
+            p.Run("wait 0.5");
+            p.Run("click CostumeTab");
+            p.Run("click EyeArrowLeft");
+            p.Run("click GetButton");
+            p.Run("wait 0.1");
+            p.Run("click ConfirmUnlockPanel/CancelButton");
+            p.Run("click EyeArrowRight");
+            p.Run("click Button_Next");
+            p.Run("wait 12");
             Assert.Contains(p.Output, l => l.StartsWith("Scene: InGame"));
             Assert.DoesNotContain(p.Output, l => l.StartsWith("sound:"));
         }

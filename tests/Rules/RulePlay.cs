@@ -14,7 +14,7 @@ namespace Tests.Rules
 
         static string EmptyRoot()
         {
-            string root = Path.Combine(Path.GetTempPath(), "horde-rule-tests");
+            string root = Path.Combine(Path.GetTempPath(), "rule-tests");
             if (Directory.Exists(root))
             {
                 Directory.Delete(root, true);
