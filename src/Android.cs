@@ -195,8 +195,8 @@ public class Android : IMobile
 		// online value read above predates this submission.
 		SubmitScore(points);
 
-		// The online value wins whenever the two differ, even when it is lower than the local one.
-		if(onlineHighScore != offlineHighScore)
+		// A higher online value replaces the local one; a lower one leaves the local record.
+		if(onlineHighScore > offlineHighScore)
 		{
 			PointsManager.Instance.ForceSetHighScore(onlineHighScore);
 		}
@@ -329,8 +329,7 @@ public class UnityAdManager
 
 	public void SetCoolDownTime(float coolDownSec)
 	{
-		// Every call sets 15 seconds; the argument is not used.
-		mCoolDownTimer = 15f;
+		mCoolDownTimer = coolDownSec;
 	}
 
 	public bool IsReady()

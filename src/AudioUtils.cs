@@ -91,7 +91,7 @@ public class AudioUtils
 			// Iterates backwards so that RemoveAt does not skip the next entry.
 			for( int i = count-1; i >= 0; --i )
 			{
-				if( mSources[i] != null && mSources[i].isPlaying == false )
+				if( mSources[i] == null || mSources[i].isPlaying == false )
 				{
 					mSources.RemoveAt( i );
 				}

@@ -151,10 +151,10 @@ public class CharacterCatalog
     {
         if (mManifest == null) return null;
 
-        global::CharacterDef.CharacterList charList = mManifest[rigId];
+        global::CharacterDef.CharacterList charList = mManifest.ContainsKey(rigId) ? mManifest[rigId] : null;
         if (charList == null) return null;
 
-        return charList[characterId];
+        return charList.ContainsKey(characterId) ? charList[characterId] : null;
     }
 
     private global::CharacterDef.Costume GetCostume(string rigId, string characterId, string costumeId)

@@ -100,8 +100,9 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
                 break;
         }
         
-        // An unknown category leaves t null when it is passed on here.
-        CharacterMenuUtils.SendColorChangeMessageForPrefabTypes(t, color, updateConfig);
+        // An unknown category leaves t null and recolors only the swatch.
+        if (t != null)
+            CharacterMenuUtils.SendColorChangeMessageForPrefabTypes(t, color, updateConfig);
         mSwatch.UpdateSwatchColor(color);
     }
 

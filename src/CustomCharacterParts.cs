@@ -61,12 +61,12 @@ public class SkinnedPart : CustomPart
 
         // Modify the new object to match the cached mesh/material
         newRenderer.sharedMesh = mMesh;
-        // These are the prefab's shared materials, so the colours below change every user of those
-        // materials.
+        // These are the prefab's shared materials; the colours below go to this renderer's own
+        // copies, so other users of the prefab keep theirs.
         newRenderer.sharedMaterials = mMats;
 
         // assign colors
-        foreach (Material mat in newRenderer.sharedMaterials)
+        foreach (Material mat in newRenderer.materials)
         {
             // Materials with "skin" in the name get the first colour; all others get the second.
             if (mat.name.ToLower().IndexOf("skin") != -1)

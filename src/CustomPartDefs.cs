@@ -38,7 +38,9 @@ public abstract class CustomPartDef
     {
         GameObject part = Resources.Load(mFilename) as GameObject;
 
-        // Collect is called even when Load found no prefab.
+        // A path that loads no prefab gives no part, which the assembler skips.
+        if (part == null)
+            return null;
         return Collect(part);
     }
 
@@ -58,6 +60,9 @@ public class BonePartDef : CustomPartDef
     protected override CustomPart Collect(GameObject prefab)
     {        
         Transform part = GameUtils.GetTransformWithName(prefab.transform, mPartId, GameUtils.StringMatch.Leading);
+        // No matching child, or an empty id (which matches the parentless root), gives no part.
+        if (part == null || part.parent == null)
+            return null;
         // The part's parent bone name is stored so BonePart can reattach it on the new rig.
         return new BonePart(mPartId, part.gameObject, part.parent.name, mColor);
     }

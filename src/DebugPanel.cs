@@ -20,14 +20,12 @@ public class DebugPanel : MonoBehaviour
         // debug animations
         curChild = transform.FindChild("ToggleDebugAnim");
         UIToggle animToggle = curChild.GetComponent<UIToggle>();
-        // These two set startsActive rather than value, so they take effect only if read before
-        // the toggle initializes.
-        animToggle.startsActive = GameDebug.Instance.IsDebugAnim();
+        animToggle.value = GameDebug.Instance.IsDebugAnim();
 
         // cinematic camera
         curChild = transform.FindChild("CinemaCam");
         UIToggle cinemaToggle = curChild.GetComponent<UIToggle>();
-        cinemaToggle.startsActive = GameDebug.Instance.IsCinematic();
+        cinemaToggle.value = GameDebug.Instance.IsCinematic();
     }
 
     public void OnDebugToggleSpawner()

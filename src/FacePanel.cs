@@ -118,7 +118,7 @@ public class FacePanel : BasePanel
                         // case.
                         if (rm.name.ToLower().IndexOf("skin") != -1)
                         {
-                            rend.material.color = UIColorPicker.current.value;
+                            rm.color = UIColorPicker.current.value;
                         }
                     }
                 }

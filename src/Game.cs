@@ -143,7 +143,7 @@ public class Game
 
 	public void Init(GameObject hero)
     {
-        // The camera is optional at this point, but Reset calls mCamera without a check.
+        // The camera is optional; Reset skips it when there is none.
         GameObject camera = GameObject.Find("CameraCrane");
         if (camera != null)
         {
@@ -183,7 +183,8 @@ public class Game
         mGround.Reset();
 
         mUI.Reset();
-        mCamera.Reset();
+        if (mCamera != null)
+            mCamera.Reset();
 	}
 
 	public GameBehaviour Script { get { return mScript; } }

@@ -352,8 +352,9 @@ public class GameUtils
             // [0, mAtDuration] -> [1, MaxStepCount]
             int steps = Mathf.CeilToInt(time / kStepTime);
             
-            // The step is fixed when SetValue is called, from the value shown at that moment.
-            mStepValue = Mathf.RoundToInt((float)diff / (float)steps);
+            // The step is fixed when SetValue is called, from the value shown at that moment; it
+            // is at least 1, so a ramp with more steps than the difference still advances.
+            mStepValue = Mathf.Max(1, Mathf.RoundToInt((float)diff / (float)steps));
         }
 
         private void UpdateLabelValue(Direction direction)
@@ -367,7 +368,7 @@ public class GameUtils
             if (mTarget != mCurVal)
             {
                 // sanity check time and moderate framerate
-                if (mTimer.Update(TimeManager.Instance.dtSec) == true)
+                if (mTimer.Update(dtSec) == true)
                 {
                     bool bUp = (mTarget - mCurVal) > 0;
                     if (bUp)

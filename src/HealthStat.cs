@@ -5,8 +5,8 @@ public class HealthStat : HeroStat
   public HealthStat(float max) 
     : base(HeroStatType.Health, 0.0f, max)
   {
-    // Starts at 100 even if max is lower, since this bypasses Set's clamp.
-    mValue = 100f;
+    // Starts full.
+    mValue = max;
   }
 
   public override float ConvertToPercentage() 

@@ -751,8 +751,8 @@ public class Hero : MonoBehaviour,
             return;
         }
 
-		// Check defense
-		if (mIsDefending == true)
+		// Check defense; a strike with neither enemy nor projectile is not blocked
+		if (mIsDefending == true && (msg.mEnemy != null || msg.mProjectile != null))
 		{
 			DefendEnemyAttack(msg.mEnemy, msg.mProjectile);
 
@@ -991,6 +991,11 @@ public class Hero : MonoBehaviour,
 
         foreach (Transform t in list)
         {
+            // A model without one of these parts has nothing to light there.
+            if (t == null)
+            {
+                continue;
+            }
             Renderer renderer = t.GetComponent<Renderer>();
             foreach (Material mat in renderer.materials)
             {

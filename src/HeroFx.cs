@@ -117,9 +117,13 @@ public class HeroFx : MonoBehaviour
         mr.material.SetColor("_TintColor", new Vector4(1, 1, 1, mAlpha));
       }
       
-      // Destroy swipe quad.
+      // Destroy swipe quad, with the material copies its renderers made.
       if (mAlpha <= 0)
       {
+        foreach (MeshRenderer mr in mrs)
+        {
+          Destroy(mr.material);
+        }
         Destroy (mQuad);
         mQuad = null;
       }

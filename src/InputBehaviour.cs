@@ -20,7 +20,7 @@ public class LongPressManager
   }
   
   /// <summary>
-  /// The long press fires once per Set; nothing cancels it when the press ends early.
+  /// The long press fires once per Set, unless Cancel ends the press first.
   /// </summary>
   public void Update()
   {
@@ -38,6 +38,11 @@ public class LongPressManager
     mLongPressTimer.SetTriggerTime(mLongPress.mLongPressTime);
     mLongPress.mObject = obj;
     mLongPress.mPosition = pos;
+  }
+  
+  public void Cancel()
+  {
+    mLongPressTimer.ResetTimer(false);
   }
   
   private LongPress mLongPress;
@@ -145,6 +150,8 @@ public class InputBehaviour : MonoBehaviour
 
     if (!pressed)
     {
+      // A release before the long press time is an ordinary tap.
+      mLongPressMgr.Cancel();
       Game.Messenger.Publish(new PositionUpMessage(hitPoint, obj));
     }
     else

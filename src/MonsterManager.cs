@@ -37,6 +37,7 @@ public class MonsterManager : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<
     private static float kMinSpawnDistance = 8f;
     private static float kMaxSpawnDistance = 16f;
     private static float kTutorialSpawnDistance = 3f;
+    private static int kMaxSpawnTries = 100;
 
     void Start()
     {
@@ -187,8 +188,9 @@ public class MonsterManager : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<
         // create enemy
         Vector3 randomPos = GameUtils.RandomPolarExterior(min, max);
         // Retries until the point is at least 3 units (on the XZ plane) from every active enemy;
-        // this loop has no retry limit, so a crowded ring keeps it spinning.
-        while (IntersectsEnemy(randomPos, 3f))
+        // a ring too crowded for that keeps the last point after kMaxSpawnTries.
+        int tries = 0;
+        while (IntersectsEnemy(randomPos, 3f) && ++tries < kMaxSpawnTries)
         {
             randomPos = GameUtils.RandomPolarExterior(min, max);
         }

@@ -103,7 +103,7 @@ public class MonsterPool
         List<GameObject> monsterList = sInstance.mMonsterMap[monsterType];
         foreach (GameObject monster in monsterList)
         {
-            if (!monster.activeInHierarchy)
+            if (!monster.activeSelf)
             {
                 monster.SetActive(true);
                 return monster;

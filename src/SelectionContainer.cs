@@ -83,7 +83,7 @@ public class SelectionContainer : MonoBehaviour,
   {
     if (mActive)
     {
-      Game.Messenger.Publish(new MenuSoundMessage(MenuSoundMessage.Trigger.Cancel));
+      Game.Messenger.Publish(new MenuSoundMessage(MenuSoundMessage.Trigger.Secondary));
       Game.Messenger.Publish(new CharacterMenuMessages.CatalogNavButtonMessage(CharacterMenuMessages.CatalogNavButtonMessage.Direction.Right));
     }
   }

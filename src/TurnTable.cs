@@ -389,7 +389,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
         // sits in front of the origin.
         float x = -Mathf.Sin(angle) * mRadius;
         float z = Mathf.Cos(angle) * mRadius * 0.5f;
-        Vector3 off = new Vector3(x, mOrigin.y, z);
+        Vector3 off = new Vector3(x, 0.0f, z);
 
         Vector3 objPos = mOrigin + off;
         // Rotates the model to face the camera at PI; at angle PI the rotation is zero.

@@ -185,9 +185,8 @@ public class UI : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<TutorialMess
 			Transform transform = mInGameMenu.transform.FindChild("Screenshot/Panel/SquareContainer/KillCount");
 			UILabel label = transform.GetComponent<UILabel>();
 			label.text = PointsManager.Instance.GetPoints().ToString();
+			mInGameMenu.SetState(InGame.State.Screenshot);
 		}
-		
-		mInGameMenu.SetState(InGame.State.Screenshot);
 		
 		// Started by name, so it can also be stopped by name with StopCoroutine.
 		StartCoroutine("RenderScreenshot");

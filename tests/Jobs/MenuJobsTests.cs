@@ -157,10 +157,17 @@ namespace Tests.Jobs
         [Fact]
         public void Job05_CharacterMenu()
         {
-            GamePlayer p = RulePlay.CharacterMenu(105);
-            Assert.DoesNotContain("Exception", All(p));
+            GamePlayer p = new GamePlayer(new PlayerOptions { DataPath = RulePlay.NewDataDir(), Seed = 105 });
+            p.Start();
             Transform table = GameObject.Find("TurnTableCenter").transform;
+            // A turntable set at a height shows its models level with it.
+            table.position = Vector3.up;
+            p.Run("wait 2");
+            p.Run("click PlayButton");
+            p.Run("wait 0.5");
+            Assert.DoesNotContain("Exception", All(p));
             Assert.Equal(3, table.childCount);
+            Assert.All(table.Cast<Transform>(), t => Assert.Equal(1f, t.position.y, 3));
             Assert.Equal("01", Front().mCharacterId);
             Assert.Contains("CoinBank/CoinsLabel \"0\"", p.Run("show"));
 
@@ -258,11 +265,14 @@ namespace Tests.Jobs
                 p.Run("click PopupPanel/OKButton");
 
                 GooglePlayConnection.RefuseSignIn = false;
+                PointsManager.Instance.ForceSetHighScore(50);
                 p.Run("click LogInOutButton");
                 p.Run("click NativeSignInPanel/OKButton");
                 string signIn = p.Run("wait 1");
                 Assert.Contains("sign-in: connected", signIn);
                 Assert.Contains("leaderboard: submit 0", signIn);
+                // The lower online score leaves the local record.
+                Assert.Equal(50, PointsManager.Instance.GetHighScore());
                 shown = p.Run("show");
                 Assert.DoesNotContain("PopupPanel", shown);
                 Assert.Contains("SignInLabel \"Sign Out\"", shown);

@@ -152,6 +152,13 @@ namespace Tests.Jobs
             int enemies = Game.Instance.GetActiveEnemies().Count;
             p.Run("wait 5");
             Assert.Equal(enemies, Game.Instance.GetActiveEnemies().Count);
+
+            // Force Die while defending: a strike with no attacker is not blocked.
+            Assert.Contains("sound: ui_defense_on", p.Run("click DefenseButton"));
+            GameDebug.Instance.SetGodMode(false);
+            p.Run("click PauseButton");
+            Assert.Contains("Force Die", p.Run("click ForceDieButton"));
+            Assert.True(Game.Instance.Hero.IsDeadOrDying());
         }
 
         [Fact]
@@ -243,6 +250,15 @@ namespace Tests.Jobs
             p.Run("click Button_Next");
             Assert.Contains("sound: e01_", p.Run("wait 7") + p.Run("wait 3"));
             Assert.Contains("sound: hero_change_weapon", p.Run("key W") + p.Run("wait 1"));
+            // Sources destroyed while they play no longer count towards the limit of sounds at once.
+            for (int i = 0; i < 25; i++)
+            {
+                GameObject voice = new GameObject("Voice");
+                new AudioUtils.RandomSoundSelector().Play(voice.AddComponent<AudioSource>(), new[] { AudioClip.Create("voice", 9f) }, 1f, 1f);
+                Object.Destroy(voice);
+            }
+            p.Run("wait 0.1");
+            Assert.False(AudioUtils.SoundCountLimiter.Instance.IsAtLimit());
             Assert.Contains("sound: menu_pause", p.Run("click PauseButton"));
             p.Run("click SettingsButton");
             p.Run("wait 0.1");

@@ -44,6 +44,22 @@ namespace Tests.Jobs
             Assert.Contains("UI Root/TutorialPanel(Clone)/WeaponsTutorial", play);
             Assert.Contains("WeaponsTutorial/Text \"Tap the screen to jab.\"", play);
             Assert.True(Vector3.Distance(GameObject.Find("CameraCrane").transform.position, new Vector3(0f, 7f, -6f)) < 0.01f);
+
+            // The hero's colours go to its own materials; the costume's shared ones stay as they were.
+            GameObject costume = (GameObject)Resources.Load("models/heroes/heroA[02.01]_rigify");
+            Assert.All(costume.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterials, m => Assert.Equal(Color.white, m.color));
+            Assert.Contains(Game.Instance.Hero.GetComponentsInChildren<SkinnedMeshRenderer>(), r => r.sharedMesh != null && r.sharedMaterials[0].color != Color.white);
+        }
+
+        [Fact]
+        public void HairModelMissing_HeroStartsWithoutHair()
+        {
+            GamePlayer p = RulePlay.CharacterMenu(24);
+            p.Run("click Button_Next");
+            Persistence.Instance.GetCharacterData().mHairCostumeId = "09";
+            Assert.DoesNotContain("Exception", p.Run("wait 7"));
+            Assert.Null(GameUtils.GetTransformWithName(Game.Instance.Hero.transform, "hair", GameUtils.StringMatch.Leading));
+            Assert.NotNull(GameUtils.GetTransformWithName(Game.Instance.Hero.transform, "head", GameUtils.StringMatch.Leading));
         }
 
         [Fact]
@@ -308,8 +324,10 @@ namespace Tests.Jobs
             Transform plus = p.Find("InGame/Plus").transform;
             Vector3 was = plus.position;
             Vector3 empty = Living().Count > 0 ? -Living()[0].transform.position.normalized * 2f : new Vector3(2f, 0f, 0f);
+            Recorder<PositionLongPressMessage> longPresses = RulePlay.Record<PositionLongPressMessage>();
             Assert.Contains("touch Ground", p.Run(At("tap", empty)));
             p.Run("wait 0.5");
+            Assert.Empty(longPresses.Got);
             string missed = p.Run("show");
             Assert.Contains("points 0", missed);
             Assert.Contains("tutorial Jab", missed);
