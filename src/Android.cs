@@ -153,7 +153,7 @@ public class Android : IMobile
 		{
 			// Showing only follows a successful sync; on failure the leaderboard is neither cached
 			// nor shown.
-			SyncOfflineOfflineHighScores(mPoints);
+			SyncOfflineHighScores(mPoints);
 
 			if(mShowLeaderboard)
 			{
@@ -162,7 +162,7 @@ public class Android : IMobile
 		}
 	}
 
-	private void SyncOfflineOfflineHighScores(int points)
+	private void SyncOfflineHighScores(int points)
 	{
 		Dbg.Log("Syncing high scores");
 

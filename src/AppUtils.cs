@@ -35,29 +35,29 @@ public class AppUtils
             // "3f1" gives 3 and "f1".
             string regexPattern = @"^(\d+)([a-zA-Z])(\d+)$";
             string [] splitStrArr = Regex.Split (unityVersionStrArr [2], regexPattern);
-            ArrayList strCombine = new ArrayList();
+            ArrayList versionParts = new ArrayList();
             foreach (string str in splitStrArr)
             {
                 if (str != string.Empty)
                 {
-                    strCombine.Add (str);
+                    versionParts.Add (str);
                 }
             }
         
             // If the pattern does not match, the whole part stays as one piece and parses only
             // when it is all digits.
-            if (strCombine.Count > 0 && int.TryParse (strCombine [0] as string, out parsedInt))
+            if (versionParts.Count > 0 && int.TryParse (versionParts [0] as string, out parsedInt))
             {
                 minorMinor = parsedInt;
             }
 
-            if (strCombine.Count > 1)
+            if (versionParts.Count > 1)
             {
-                for (int index = 1; index < strCombine.Count; ++index)
+                for (int index = 1; index < versionParts.Count; ++index)
                 {
                     // Everything after the first piece is joined back together, so "3f1" leaves
                     // build as "f1".
-                    build += strCombine [index] as string;
+                    build += versionParts [index] as string;
                 }
             }
         }

@@ -10,12 +10,12 @@ public class AttackSwirlBehaviour : StateMachineBehaviour
 
 	Hero mHero = null;
 
-	bool mSwipe = false;
+	bool mSwirling = false;
 	float mTimer = 0.0f;
 
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		mSwipe = false;
+		mSwirling = false;
 		mTimer = 0.0f;
 
 		mHero = GameUtils.GetHeroFromAnimator( animator );
@@ -30,11 +30,11 @@ public class AttackSwirlBehaviour : StateMachineBehaviour
 	{
 		mTimer += TimeManager.Instance.dtSec;
 		
-		if( mSwipe == false )
+		if( mSwirling == false )
 		{
 			if( mTimer > TriggerTime )
 			{
-				mSwipe = true;
+				mSwirling = true;
 			}
 		}
 		else
@@ -51,7 +51,7 @@ public class AttackSwirlBehaviour : StateMachineBehaviour
 			Game.Messenger.Publish( new HeroStrikeMessage( mHero.GetActiveWeapon(), HeroStrikeMessage.State.End ) );
 
 			// Here the timer resets only when a hero was found. OnStateEnter resets it anyway.
-			mSwipe = false;
+			mSwirling = false;
 			mTimer = 0.0f;
 			
 			mHero.CollectWeaponCountAndReset();

@@ -171,9 +171,9 @@ public class AudioUtils
 			
 			// The integer Range excludes its maximum, so the index is always between 0 and
 			// count-1.
-			int randomClip = Random.Range( 0, count );
+			int clipIndex = Random.Range( 0, count );
 			
-			return mClips[randomClip];
+			return mClips[clipIndex];
 		}
 		
 		AudioSource Source { get { return mSource; } }

@@ -14,7 +14,7 @@ public class CameraController : MonoBehaviour,IHandle<StartPlayMessage>,IHandle<
 	
 	private Transform mCamera;
     private Vector3 mPlayPosition = new Vector3();
-	private bool mSendAllowInput = false;
+	private bool mAllowInputSent = false;
 
     private bool mScreenshotTaken = false;
 
@@ -108,7 +108,7 @@ public class CameraController : MonoBehaviour,IHandle<StartPlayMessage>,IHandle<
         // look at the focus.
         mCamera = transform.GetChild(0);
         // Cleared so the intro sends AllowInputMessage again after a Reset.
-        mSendAllowInput = false;
+        mAllowInputSent = false;
         mFocusHeight = kDefaultFocusHeight;
 	}
 
@@ -116,10 +116,10 @@ public class CameraController : MonoBehaviour,IHandle<StartPlayMessage>,IHandle<
     {
         // The flag makes sure AllowInputMessage is published once per intro even though OnUpdate
         // fires every frame.
-        if (mIntroTween.fullPosition >= kIntroSkipTime && mSendAllowInput == false)
+        if (mIntroTween.fullPosition >= kIntroSkipTime && mAllowInputSent == false)
         {
             Game.Messenger.Publish(new AllowInputMessage(true));
-            mSendAllowInput = true;
+            mAllowInputSent = true;
         }            
     }
 
@@ -133,17 +133,14 @@ public class CameraController : MonoBehaviour,IHandle<StartPlayMessage>,IHandle<
             float radius = 9.0f;
             float height = 4.0f;
             float stepAngle = MathUtils.QUARTER_PI;
-            float PI = 3.141592653f;
-            float angle = (0.0f / 360.0f) * (2 * PI);
-            float heightStep = 0.2f;
+            float angle = (0.0f / 360.0f) * MathUtils.TWO_PI;
             for (int i = 0; i < 8; i++)
             {
                 float cosR = Mathf.Cos(angle);
                 float sinR = -Mathf.Sin(angle);
                 Vector3 point = new Vector3(radius * cosR, height, radius * sinR);
                 mCinematicPath.Add(point);
-                // Eight steps of a quarter pi close a full circle at radius 9 and height 4;
-                // heightStep is never applied.
+                // Eight steps of a quarter pi close a full circle at radius 9 and height 4.
                 angle += stepAngle;
             }
         }
@@ -164,13 +161,12 @@ public class CameraController : MonoBehaviour,IHandle<StartPlayMessage>,IHandle<
 
     void InitDeathCameraPath()
     {        
-        Transform heroHead = Game.Instance.Hero.transform;
-        float heroY = heroHead.rotation.eulerAngles.y;
+        Transform heroTransform = Game.Instance.Hero.transform;
+        float heroY = heroTransform.rotation.eulerAngles.y;
         // The exit point lies 1.75 units out at up to 50 degrees either side of the hero's facing,
         // at height 1.
         float angle = heroY + Random.Range(-50.0f, 50.0f);
-        Quaternion camRotation = new Quaternion();
-        camRotation = Quaternion.AngleAxis(angle, Vector3.up);
+        Quaternion camRotation = Quaternion.AngleAxis(angle, Vector3.up);
         Vector3 exitPoint = camRotation * Vector3.forward * kDeathCamDistance;
         exitPoint.y = 1.0f;
         List<Vector3> path = new List<Vector3>();

@@ -90,10 +90,10 @@ public class CharacterCatalog
                     PrefabType[] kAllTypes = { PrefabType.Hair, PrefabType.Head, PrefabType.Body };
                     foreach (PrefabType type in kAllTypes)
                     {
-                        Transform the = GetCostumePrefab(rigId, charId, costId, type);                        
-                        if (the != null)
+                        Transform costumePart = GetCostumePrefab(rigId, charId, costId, type);                        
+                        if (costumePart != null)
                         {
-                            EntitlementManager.Instance.SaveCostumeEntitlementState(rigId, charId, costId, the.name, type, resetEntitlement);
+                            EntitlementManager.Instance.SaveCostumeEntitlementState(rigId, charId, costId, costumePart.name, type, resetEntitlement);
                         }
                     }
                 }
@@ -105,10 +105,10 @@ public class CharacterCatalog
 	private void LoadPrefab(string rigId, string characterId, string costumeId, global::CharacterDef.Costume costume)
 	{        
         string resName = mCharacterResourceRoot + "/" + mCharacterResourceBaseName + rigId + "[" + characterId + "." + costumeId + "]_rigify";
-        GameObject the = (GameObject)Resources.Load(resName);
-        if (the != null)
+        GameObject prefab = (GameObject)Resources.Load(resName);
+        if (prefab != null)
         {            
-            costume.mPrefab = the;
+            costume.mPrefab = prefab;
         } 
         else
         {

@@ -97,15 +97,15 @@ public class CharacterCfg : Configuration
     {
         string key = GenerateKeyString(rigId, characterId);
 
-        string retVal = GetValueString(key);
+        string paramsString = GetValueString(key);
         // An empty stored value means nothing has been saved, and null is returned.
-        if (retVal == string.Empty)
+        if (paramsString == string.Empty)
         {
             return null;
         }
 
         Params parameters = new Params();
-        parameters.Decode(retVal); 
+        parameters.Decode(paramsString); 
         return parameters;
     }
 }

@@ -67,22 +67,21 @@ public class CharacterFace : MonoBehaviour
             return null;
         }
 
-        // pull the texture on that material and get its width
+        // pull the texture on that material
         Texture tex = mat.mainTexture;
-        int frameWidth = tex.width;
         // The name past the first four characters is used as the sheet suffix; names of four
         // characters or less use no suffix.
-        string texName = string.Empty;
+        string sheetSuffix = string.Empty;
         string fullTexName = tex.name.ToLower();
         if (fullTexName.Length > 4)
         {
-            texName = fullTexName.Substring(4);
+            sheetSuffix = fullTexName.Substring(4);
         }
 
         // load the associated facesheet texture
         // the loaded facesheet not only MUST match the width, but MUST be the same for every model that has a face sheet attached to it
         // load facesheet 
-        Texture2D tex2d = Resources.Load(kFallbackFaceSheetResourceName + texName) as Texture2D;
+        Texture2D tex2d = Resources.Load(kFallbackFaceSheetResourceName + sheetSuffix) as Texture2D;
         if (tex2d == null)
         {
             // Falls back to the shared sheet when no sheet matches this texture.

@@ -7,7 +7,7 @@ public class CharacterMenuUtils
 	/// <summary>
 	/// Publishes one message per target, in array order; an empty array publishes none.
 	/// </summary>
-	public static void SendColorChangeMessageForPrefabTypes(CharacterMenuMessages.ColorChangeMessage.Target[] targets, Color color, bool updateConfig)
+	public static void SendColorChangeMessageForTargets(CharacterMenuMessages.ColorChangeMessage.Target[] targets, Color color, bool updateConfig)
 	{
 		foreach(CharacterMenuMessages.ColorChangeMessage.Target target in targets)
 		{

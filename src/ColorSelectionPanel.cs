@@ -45,9 +45,9 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
         CopySwatchToColorSelector(swatch.GetSwatchColor());
     }
 
-    public void CopySwatchToColorSelector(Color colorSwatch)
+    public void CopySwatchToColorSelector(Color swatchColor)
     {
-        mColorPicker.Select(colorSwatch);
+        mColorPicker.Select(swatchColor);
         // Keeps the color as the picker reports it after Select, so Cancel restores exactly what
         // the picker showed.
         mOriginalColor = mColorPicker.value;
@@ -73,11 +73,11 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
 
     void UpdateColor(Color color, bool updateConfig)
     {
-        CharacterMenuMessages.ColorChangeMessage.Target[] t = null;
+        CharacterMenuMessages.ColorChangeMessage.Target[] targets = null;
         switch (mSwatch.SwatchCategory)
         {
             case ColorSwatch.Category.Hair:
-                t = new CharacterMenuMessages.ColorChangeMessage.Target[]
+                targets = new CharacterMenuMessages.ColorChangeMessage.Target[]
                 {
                     CharacterMenuMessages.ColorChangeMessage.Target.Hair
                 };
@@ -85,7 +85,7 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
 
             // Skin recolors both the head and the skin targets.
             case ColorSwatch.Category.Skin:
-                t = new CharacterMenuMessages.ColorChangeMessage.Target[]
+                targets = new CharacterMenuMessages.ColorChangeMessage.Target[]
                 {
                     CharacterMenuMessages.ColorChangeMessage.Target.Head,
                     CharacterMenuMessages.ColorChangeMessage.Target.Skin
@@ -93,16 +93,16 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
                 break;
 
             case ColorSwatch.Category.Costume:
-                t = new CharacterMenuMessages.ColorChangeMessage.Target[]
+                targets = new CharacterMenuMessages.ColorChangeMessage.Target[]
                 {
                     CharacterMenuMessages.ColorChangeMessage.Target.Costume
                 };
                 break;
         }
         
-        // An unknown category leaves t null and recolors only the swatch.
-        if (t != null)
-            CharacterMenuUtils.SendColorChangeMessageForPrefabTypes(t, color, updateConfig);
+        // An unknown category leaves targets null and recolors only the swatch.
+        if (targets != null)
+            CharacterMenuUtils.SendColorChangeMessageForTargets(targets, color, updateConfig);
         mSwatch.UpdateSwatchColor(color);
     }
 

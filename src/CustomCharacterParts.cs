@@ -41,8 +41,8 @@ public class SkinnedPart : CustomPart
         if ( mMesh == null || mMats == null )
             return;
 
-        GameObject costumeRenderer = new GameObject(mPartId);
-        costumeRenderer.transform.parent = parentRoot.transform; // this may need to change
+        GameObject partObject = new GameObject(mPartId);
+        partObject.transform.parent = parentRoot.transform; // this may need to change
 
         // The first skinned renderer under the rig supplies the bones; without one the part object
         // is left empty.
@@ -54,7 +54,7 @@ public class SkinnedPart : CustomPart
             return;
         }
 
-        SkinnedMeshRenderer newRenderer = costumeRenderer.AddComponent<SkinnedMeshRenderer>();        
+        SkinnedMeshRenderer newRenderer = partObject.AddComponent<SkinnedMeshRenderer>();        
         
         // We share bones to properly animated the costume together with the rig.
         newRenderer.bones = baseRenderer.bones;

@@ -36,12 +36,12 @@ public abstract class CustomPartDef
 
     public CustomPart Load()
     {
-        GameObject part = Resources.Load(mFilename) as GameObject;
+        GameObject prefab = Resources.Load(mFilename) as GameObject;
 
         // A path that loads no prefab gives no part, which the assembler skips.
-        if (part == null)
+        if (prefab == null)
             return null;
-        return Collect(part);
+        return Collect(prefab);
     }
 
     public string PartId
@@ -92,10 +92,10 @@ public class SkinnedPartDef : CustomPartDef
         Transform costumeTransform = GameUtils.GetTransformWithName(prefab.transform, mPartId, GameUtils.StringMatch.Leading);
         if (costumeTransform != null)
         {
-            SkinnedMeshRenderer skinnedMesh = costumeTransform.GetComponent<SkinnedMeshRenderer>();
-            if (skinnedMesh != null)
+            SkinnedMeshRenderer skinnedRenderer = costumeTransform.GetComponent<SkinnedMeshRenderer>();
+            if (skinnedRenderer != null)
             {                
-                skinnedPart = new SkinnedPart(mPartId, skinnedMesh.sharedMesh, skinnedMesh.sharedMaterials, mColor, mColor2);
+                skinnedPart = new SkinnedPart(mPartId, skinnedRenderer.sharedMesh, skinnedRenderer.sharedMaterials, mColor, mColor2);
             }
             else
             {

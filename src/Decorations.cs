@@ -50,8 +50,8 @@ public class Decorations : MonoBehaviour
 	{
 		GameObject pumpkin_prefab=Resources.Load("models/env/halloween/pumpkin") as GameObject; 
 		if(pumpkin_prefab==null)return;
-		int num=20;
-		for(int i=0;i<num;i++)
+		int pumpkinCount=20;
+		for(int i=0;i<pumpkinCount;i++)
 		{
 			CreatePumpkin(pumpkin_prefab);
 		}

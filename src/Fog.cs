@@ -68,11 +68,11 @@ public class Fog : MonoBehaviour
         {
             // The exact name "GroundFog" (case-sensitive) is the only layer that also drifts
             // vertically.
-            bool            isGroudFog  = (string.Compare(renderer.gameObject.name, "GroundFog") == 0);
+            bool            isGroundFog  = (string.Compare(renderer.gameObject.name, "GroundFog") == 0);
             MaterialAnimator        entry       = new MaterialAnimator();
             // X speed falls with depth: a rate in 0.4–0.8 divided by |z*3|, so z=2 gives about
             // 0.067–0.133 per second; a renderer at z=0 divides by zero.
-            entry.Init(renderer.material, UnityEngine.Random.Range(0.4f, 0.8f) / Mathf.Abs(renderer.transform.position.z * 3.0f),  isGroudFog ? UnityEngine.Random.Range(0.01f, 0.03f) : 0.0f);
+            entry.Init(renderer.material, UnityEngine.Random.Range(0.4f, 0.8f) / Mathf.Abs(renderer.transform.position.z * 3.0f),  isGroundFog ? UnityEngine.Random.Range(0.01f, 0.03f) : 0.0f);
             mMaterials.Add(entry);
         }
     }

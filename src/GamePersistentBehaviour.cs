@@ -103,8 +103,8 @@ public class GamePersistentBehaviour : MonoBehaviour,
     public void Handle(ScreenOrientationLockChangeMessage msg)
     {
         // The orientation actually applied, not the flag, is what gets stored and saved.
-        ScreenOrientation locked = SetScreenOrientation(msg.mLocked);
-        Persistence.Instance.SetOrientationLock(locked);
+        ScreenOrientation orientation = SetScreenOrientation(msg.mLocked);
+        Persistence.Instance.SetOrientationLock(orientation);
 
         Persistence.Instance.SavePlayerPrefs();
     }

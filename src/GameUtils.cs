@@ -108,9 +108,9 @@ public class GameUtils
 
             Vector3 b = tfm.position;
 
-            Vector2 vecA = new Vector2(b.x, b.z);
-            Vector2 vecB = new Vector2(a.x, a.z);
-            Vector2 result = vecA - vecB;
+            Vector2 otherPosXZ = new Vector2(b.x, b.z);
+            Vector2 enemyPosXZ = new Vector2(a.x, a.z);
+            Vector2 result = otherPosXZ - enemyPosXZ;
             float minSqDistActual = otherEnemy.EnemyState == Enemy.State.Attack ? minSqDistBiased : minSqDist;
             if (result.sqrMagnitude < minSqDistActual)
             {
@@ -182,8 +182,8 @@ public class GameUtils
         // children, and returns the first match in child order.
         if (match != StringMatch.Exact)
         {
-            string childLower = root.name.ToLower();
-            int firstCharMatch = childLower.IndexOf(name.ToLower());
+            string rootNameLower = root.name.ToLower();
+            int firstCharMatch = rootNameLower.IndexOf(name.ToLower());
 
             // we hard-reject any not-matching with first char offset != 0
             // else only reject if no substring match at all

@@ -54,14 +54,14 @@ public class Ground : MonoBehaviour
     {
         float offsetRange = 0.1f;
 
-		float baseVal = UnityEngine.Random.Range(-offsetRange, offsetRange);
-		float xOffset = UnityEngine.Random.Range(-offsetRange, offsetRange);
-        float yOffset = UnityEngine.Random.Range(-offsetRange, offsetRange);
-        float temp = UnityEngine.Random.Range(0.3f, 1f);
-        baseVal += temp;
-        xOffset += temp;
-        yOffset += temp;
+		float red = UnityEngine.Random.Range(-offsetRange, offsetRange);
+		float green = UnityEngine.Random.Range(-offsetRange, offsetRange);
+        float blue = UnityEngine.Random.Range(-offsetRange, offsetRange);
+        float baseValue = UnityEngine.Random.Range(0.3f, 1f);
+        red += baseValue;
+        green += baseValue;
+        blue += baseValue;
 
-        return new Color(Mathf.Clamp01(baseVal), Mathf.Clamp01(xOffset), Mathf.Clamp01(yOffset));
+        return new Color(Mathf.Clamp01(red), Mathf.Clamp01(green), Mathf.Clamp01(blue));
     }
 }

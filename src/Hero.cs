@@ -59,7 +59,7 @@ public class Hero : MonoBehaviour,
     /// Damage used when a strike carries no enemy, large enough that any health level drops to zero
     /// in one hit.
     /// </summary>
-    static int kInstaDeathHealth = 999999;
+    static int kInstaDeathDamage = 999999;
 
 
     // Hero parts
@@ -776,9 +776,9 @@ public class Hero : MonoBehaviour,
         // here.
         if (mDeductHealth && mSpecialState != HeroChargeMessage.ChargeState.Active)
         {
-            // A strike with no enemy uses kInstaDeathHealth. Health is floored at 0.
-            int ouch = ((msg.mEnemy != null) ? ((msg.mProjectile != null) ? msg.mProjectile.AttackDmg : msg.mEnemy.AttackDmg) : kInstaDeathHealth);
-            float newHealth = Mathf.Max(0, mHealth.Get() - ouch);
+            // A strike with no enemy uses kInstaDeathDamage. Health is floored at 0.
+            int damage = ((msg.mEnemy != null) ? ((msg.mProjectile != null) ? msg.mProjectile.AttackDmg : msg.mEnemy.AttackDmg) : kInstaDeathDamage);
+            float newHealth = Mathf.Max(0, mHealth.Get() - damage);
             mHealth.Set(newHealth);
 
             // Trigger health bar event
@@ -984,12 +984,12 @@ public class Hero : MonoBehaviour,
 
 	void SetLightLevel(float level)
 	{
-        List<Transform> list = new List<Transform>();
-        list.Add(GameUtils.GetTransformWithName(transform, "body", GameUtils.StringMatch.Leading));
-        list.Add(GameUtils.GetTransformWithName(transform, "head", GameUtils.StringMatch.Leading));
-        list.Add(GameUtils.GetTransformWithName(transform, "hair", GameUtils.StringMatch.Leading));
+        List<Transform> parts = new List<Transform>();
+        parts.Add(GameUtils.GetTransformWithName(transform, "body", GameUtils.StringMatch.Leading));
+        parts.Add(GameUtils.GetTransformWithName(transform, "head", GameUtils.StringMatch.Leading));
+        parts.Add(GameUtils.GetTransformWithName(transform, "hair", GameUtils.StringMatch.Leading));
 
-        foreach (Transform t in list)
+        foreach (Transform t in parts)
         {
             // A model without one of these parts has nothing to light there.
             if (t == null)

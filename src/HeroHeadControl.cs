@@ -97,9 +97,9 @@ public class HeroHeadControl
   bool UpdateRotationState(float dtSec)
   {
     // Pick speed range.
-    float range = Random.Range(kRotateSpeedMin, kRotateSpeedMax);
+    float speed = Random.Range(kRotateSpeedMin, kRotateSpeedMax);
     
-    float change = dtSec * range;
+    float change = dtSec * speed;
     
     // Time elapsed threshold crossed. Just skip this frame.
     if (dtSec > kFrameTimeLimit)

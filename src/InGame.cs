@@ -445,7 +445,7 @@ public class InGame : MenuBase,
     }
 
 	//--------------------------------------------------------------------------
-	private Transform GetDefenseSpriral()
+	private Transform GetDefenseSpiral()
 	{
 		return mDefenseButton.FindChild("Background_Spiral");
 	}
@@ -453,7 +453,7 @@ public class InGame : MenuBase,
 	//--------------------------------------------------------------------------
 	private void ShowDefenseSpiral(bool show)
 	{
-		Transform spiral = GetDefenseSpriral();
+		Transform spiral = GetDefenseSpiral();
 		if( spiral != null )
 		{
 			NGUITools.SetActive(spiral.gameObject, show);
@@ -468,7 +468,7 @@ public class InGame : MenuBase,
 		if( !mIsDefenseActive )
 			return;
 
-		Transform spiral = GetDefenseSpriral();
+		Transform spiral = GetDefenseSpiral();
 		if( spiral != null )
 		{
 			Vector3 rot = spiral.rotation.eulerAngles;

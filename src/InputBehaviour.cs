@@ -73,7 +73,7 @@ public class InputBehaviour : MonoBehaviour
     UICamera.onDragEnd += HandleDragEnd;
     UICamera.onDrag += HandleDrag;
     
-    mEnemiesLayerMask = LayerMask.NameToLayer("EnemyCapsuleColliders");
+    mEnemiesLayer = LayerMask.NameToLayer("EnemyCapsuleColliders");
   }
   
   void OnDestroy()
@@ -106,14 +106,13 @@ public class InputBehaviour : MonoBehaviour
     Vector3 ret = Vector3.zero;
     
     // Mask out the ignore raycast layer.
-    int layerMask = ~(1 << 2);
+    int layerMask = ~Physics.IgnoreRaycastLayer;
     
     // Mask all layers from that don't have the enemy bit.
     if (ignoreEnemies)
     {
-      // This field holds a layer index, not a mask; %32 keeps the shift in range if the name is
-      // missing and -1 comes back.
-      layerMask &= ~(1 << (mEnemiesLayerMask%32));
+      // %32 keeps the shift in range if the name is missing and -1 comes back.
+      layerMask &= ~(1 << (mEnemiesLayer%32));
     }
     
     // Generate a ray and do a raycast and trigger on a collider event.
@@ -225,5 +224,5 @@ public class InputBehaviour : MonoBehaviour
     }
   }
 
-  private int mEnemiesLayerMask;
+  private int mEnemiesLayer;
 }

@@ -172,11 +172,11 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
     {
         CharacterCatalog.PrefabType prefabType = GetPrefabTypeFromModelMode();
 
-        string c = GetCostumeIdFromModelMode();
+        string costumeId = GetCostumeIdFromModelMode();
 
         // An empty id means no data has arrived yet; the update is skipped.
-        Dbg.Assert(c != string.Empty, "Data is null?!?");
-        if(c == string.Empty)
+        Dbg.Assert(costumeId != string.Empty, "Data is null?!?");
+        if(costumeId == string.Empty)
         {
             return;
         }
@@ -184,9 +184,9 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
         List<string> pl = GetSortedPrefabList(mData.mRigId, mData.mCharacterId, prefabType);
         int count = pl.Count;
 
-        int i = GetIndexPosition(pl, c);
+        int i = GetIndexPosition(pl, costumeId);
         UpdateItemIndexUI(i, count);
-        UpdateIAPState(prefabType, c);
+        UpdateIAPState(prefabType, costumeId);
 
         // Navigation arrows only make sense when there is more than one item to choose from.
         Game.Messenger.Publish(new CharacterMenuMessages.NavActiveMessage(count > 1));
@@ -247,18 +247,18 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
         }
 
         // An empty list makes this index throw.
-        string c = pl[i];
+        string costumeId = pl[i];
 
         if(mMode == Mode.Hair)
         {
-            mData.mHairCostumeId = c;
+            mData.mHairCostumeId = costumeId;
         }
         else if(mMode == Mode.Costume)
         {
-            mData.mBodyCostumeId = c;
+            mData.mBodyCostumeId = costumeId;
         }
         
-        Game.Messenger.Publish(new CharacterMenuMessages.MeshChangeMessage(prefabType, c));
+        Game.Messenger.Publish(new CharacterMenuMessages.MeshChangeMessage(prefabType, costumeId));
 
         UpdateUI();
     }
@@ -281,8 +281,8 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
         {
             IAPMenu m = mIAP.GetComponent<IAPMenu>();
             // Purchase is offered only when the player's coins cover the price.
-            bool a = Persistence.Instance.GetCoins() >= price;
-            m.Init(costumeId, price, prefabType, a);
+            bool canAfford = Persistence.Instance.GetCoins() >= price;
+            m.Init(costumeId, price, prefabType, canAfford);
         }
     }
 

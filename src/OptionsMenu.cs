@@ -99,7 +99,7 @@ public class OptionsMenu : MonoBehaviour,
 		PlayerPrefs.DeleteAll();
 	}
 
-	public void SetLogButtonState( bool logIn )
+	public void SetLogButtonState( bool loggedIn )
 	{
 		if( mLogInOutButton == null )
 		{
@@ -107,25 +107,24 @@ public class OptionsMenu : MonoBehaviour,
 		}
 
 		Transform textTr = mLogInOutButton.FindChild( "SignInLabel" );
-		// logIn true means connected, so the button then offers "Sign Out".
-		string text = string.Format( "Sign {0}", ( logIn ) ? "Out" : "In" );
+		// loggedIn true means connected, so the button then offers "Sign Out".
+		string text = string.Format( "Sign {0}", ( loggedIn ) ? "Out" : "In" );
 		UILabel label = textTr.GetComponent<UILabel>();
 		label.text = text;
 
 		Transform logoTr = mLogInOutButton.FindChild( "GooglePlay" );
 		UISprite logo = logoTr.GetComponent<UISprite>();
-		logo.spriteName = ( logIn ) ? "ic_play_games_badge_gray" : "ic_play_games_badge_white";
+		logo.spriteName = ( loggedIn ) ? "ic_play_games_badge_gray" : "ic_play_games_badge_white";
 	}
 
 	public void Handle( ConnectionResultMessage msg )
 	{
-		string s = "0";
-		s = GP_ConnectionResultCode.SUCCESS.ToString();
+		string successCode = GP_ConnectionResultCode.SUCCESS.ToString();
 		// A result counts as signed in only when its code string matches the SUCCESS enum name
 		// exactly.
-		bool logIn = ( msg.mCode.CompareTo( s ) == 0 );
+		bool loggedIn = ( msg.mCode.CompareTo( successCode ) == 0 );
 
-		SetLogButtonState( logIn );
+		SetLogButtonState( loggedIn );
 	}
 
 	public void Handle( PlayerDisconnectionMessage msg )

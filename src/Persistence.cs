@@ -99,7 +99,7 @@ public class Persistence
     {
         ShadowSettings settings = new ShadowSettings();
         settings.mCast = GetInt(kKeyShadowCast, ShadowSettings.kDefaultShadowCast ? 1 : 0) != 0;
-        settings.mReceive = GetInt(kKeyShadowReceive, ShadowSettings.kDefaultShaodwReceive ? 1 : 0) != 0;
+        settings.mReceive = GetInt(kKeyShadowReceive, ShadowSettings.kDefaultShadowReceive ? 1 : 0) != 0;
         return settings;
     }
 

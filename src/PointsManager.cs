@@ -113,10 +113,10 @@ public class PointsManager
             m.IsConnected())
         {
             // A mismatch is only logged; the local value is not corrected from the online one.
-            long lastHighScore = m.GetHighScore();
-            if (oldHighScore != lastHighScore)
+            long onlineHighScore = m.GetHighScore();
+            if (oldHighScore != onlineHighScore)
             {
-                Dbg.Log("offline highscore " + oldHighScore + " is inconsistent with online highscore " + lastHighScore);
+                Dbg.Log("offline highscore " + oldHighScore + " is inconsistent with online highscore " + onlineHighScore);
             }
             // Submits this run's points even when they did not beat the high score.
             m.SubmitScore(mKillPoints);
@@ -134,11 +134,11 @@ public class PointsManager
     {
         // ship to release build with achievements earld after 25 kills. 
         // but lets see it after be kill 3 for easy testing
-        int kMinKillsForAchievement = 25;
+        int minKillsForAchievement = 25;
         // Debug builds lower the threshold from 25 to 3.
         if (UnityEngine.Debug.isDebugBuild)
         {
-            kMinKillsForAchievement = 3;
+            minKillsForAchievement = 3;
         }
         
         // evaluate legendary skeleton kills
@@ -146,7 +146,7 @@ public class PointsManager
         {
             int skeletonKills = mEnemyTypeKillCounts["E02"];
 
-            if (skeletonKills >= kMinKillsForAchievement)
+            if (skeletonKills >= minKillsForAchievement)
             {
                 Game.Messenger.Publish(new AchievementMessage(Mobile.Achievement_BoneCrusher));
             }
@@ -157,7 +157,7 @@ public class PointsManager
         {
             int wolfKills = mEnemyTypeKillCounts["E03"];
 
-            if (wolfKills >= kMinKillsForAchievement)
+            if (wolfKills >= minKillsForAchievement)
             {
                 Game.Messenger.Publish(new AchievementMessage(Mobile.Achievement_WolfHunter));
             }

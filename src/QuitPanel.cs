@@ -27,7 +27,7 @@ public class QuitPanel : MonoBehaviour
 		// input
 		UICamera.onKey += HandleKey;
 
-		string[] pot = { "Do you really want to quit right now?",
+		string[] titles = { "Do you really want to quit right now?",
 			"Are you sure you want to leave?",
 			"Are you absolutely certain you want to go?",
 			"Leaving so soon?",
@@ -35,7 +35,7 @@ public class QuitPanel : MonoBehaviour
 			"Quitter." };
 		Transform tr = transform.FindChild( "Window/Title" );
 		// Random.Range with ints excludes the upper bound, so every index is valid.
-		SetText( tr, pot[ Random.Range( 0, pot.Length ) ] );
+		SetText( tr, titles[ Random.Range( 0, titles.Length ) ] );
 	}
 
 	public

@@ -161,13 +161,13 @@ public class SelectionContainer : MonoBehaviour,
   {
     if (purchased == true)
     {
-      int listIdx;
-      // The out value is passed on as the purchase message index.
-      bool entitled = EntitlementManager.Instance.IsEntitledToCharacter(mCustomChar.mRigId, mCustomChar.mCharacterId, out listIdx);
+      int price;
+      // The out value is passed on as the purchase message's cost.
+      bool entitled = EntitlementManager.Instance.IsEntitledToCharacter(mCustomChar.mRigId, mCustomChar.mCharacterId, out price);
 
       Dbg.Assert(!entitled, "Clicked purchase even though the player is already entitled");
 
-      Game.Messenger.Publish(new CharacterMenuMessages.PurchaseMessage(listIdx));
+      Game.Messenger.Publish(new CharacterMenuMessages.PurchaseMessage(price));
 
       // Hidden right away after a purchase instead of waiting for the next selection update.
       NGUITools.SetActive(mIAP.gameObject, false);

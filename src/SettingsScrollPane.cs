@@ -78,9 +78,9 @@ public class SettingsScrollPane : MonoBehaviour
 	{
 		Game.Messenger.Publish( new MenuSoundMessage( MenuSoundMessage.Trigger.Toggle ) );
 
-		bool lockOrieintation = UIToggle.current.value;
+		bool lockOrientation = UIToggle.current.value;
 		// Orientation is only published here and not saved in this code.
-		Game.Messenger.Publish( new ScreenOrientationLockChangeMessage( lockOrieintation ) );
+		Game.Messenger.Publish( new ScreenOrientationLockChangeMessage( lockOrientation ) );
 	}
 
 	public void OnResetTutorial()

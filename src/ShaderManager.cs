@@ -21,7 +21,7 @@ public class ShaderManager : MonoBehaviour, IHandle<ShaderQualityMessage>
     /// </summary>
     public void Handle(ShaderQualityMessage msg)
     {
-        // all enemy shadows
+        // all enemy shaders
         GameObject folder = Game.Instance.Enemies;
         int children = folder.transform.childCount;
         for (int i = 0; i < children; ++i)
@@ -38,38 +38,38 @@ public class ShaderManager : MonoBehaviour, IHandle<ShaderQualityMessage>
         }
     }
 
-    public static void UpdateEnemyShaderQuality(Transform enemy, bool on)
+    public static void UpdateEnemyShaderQuality(Transform enemy, bool high)
     {
         Renderer[] renderers = enemy.GetComponentsInChildren<Renderer>();
 
         foreach (Renderer r in renderers)
         {
-            UpdateShadowQuality(r, on);
+            UpdateShaderQuality(r, high);
         }
     }
 
     public static void SetShaderQuality(Renderer renderer)
     {
         bool high = Persistence.Instance.GetShaderQuality();
-        UpdateShadowQuality(renderer, high);
+        UpdateShaderQuality(renderer, high);
     }
 
-    private static void UpdateShadowQuality(Renderer renderer, bool high)
+    private static void UpdateShaderQuality(Renderer renderer, bool high)
     {
         // Looks up the shader pair on the game's script object, so these static helpers do nothing
         // if that component is absent.
-        ShaderManager m = Game.Instance.Script.GetComponent<ShaderManager>();
+        ShaderManager manager = Game.Instance.Script.GetComponent<ShaderManager>();
 
-        if (m == null)
+        if (manager == null)
         {
             return;
         }
 
         // sharedMaterials changes the material assets themselves, so every renderer sharing a
         // material switches too.
-        foreach (Material m2 in renderer.sharedMaterials)
+        foreach (Material material in renderer.sharedMaterials)
         {
-            m2.shader = high ? m.HighQuality : m.LowQuality;
+            material.shader = high ? manager.HighQuality : manager.LowQuality;
         }
     }
 }

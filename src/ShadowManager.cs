@@ -4,10 +4,10 @@ using System.Collections.Generic;
 public class ShadowSettings
 {
     public static bool kDefaultShadowCast = true;
-    public static bool kDefaultShaodwReceive = true;
+    public static bool kDefaultShadowReceive = true;
 
     public bool mCast = kDefaultShadowCast;
-    public bool mReceive = kDefaultShaodwReceive;
+    public bool mReceive = kDefaultShadowReceive;
 }
 
 public class ShadowManager : MonoBehaviour, IHandle<ShadowSettingsChangeMessage>,

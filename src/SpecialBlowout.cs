@@ -77,12 +77,12 @@ public class SpecialBlowout : MonoBehaviour,
 
     mLightOn = on;
 
-    UISprite background = mArrow.GetComponent<UISprite>();
-    if (background != null)
+    UISprite arrowSprite = mArrow.GetComponent<UISprite>();
+    if (arrowSprite != null)
     {
-      Color c = background.color;
+      Color c = arrowSprite.color;
       c.a = on ? 1.0f : 0;
-      background.color = c;
+      arrowSprite.color = c;
     }
   }
 

@@ -15,12 +15,12 @@ public class TitleAnimator : MonoBehaviour
 	private
 	float mInitRushPos;
 	private
-	bool mInitPos;
+	bool mResetTitleColor;
 
 	/// <summary>
 	/// Resets both title words to opaque white.
 	/// </summary>
-	void HideTitle()
+	void ResetTitleColor()
 	{
 		mTitleHorde.color = new Color( 1f, 1f, 1f, 1f );
 		mTitleRush.color = new Color( 1f, 1f, 1f, 1f );
@@ -63,23 +63,19 @@ public class TitleAnimator : MonoBehaviour
 			mTitleRush = tr.GetComponent<UISprite>();
 		}
 
-		HideTitle();
+		ResetTitleColor();
 		// The flag makes the first Update apply the colour once more, after the other components
 		// have run their Start.
-		mInitPos = true;
+		mResetTitleColor = true;
 	}
 
 	// Update is called once per frame
 	void Update ()
 	{
-		if( mInitPos )
+		if( mResetTitleColor )
 		{
-			HideTitle();
-			mInitPos = false;
-		}
-		else
-		{
-			return;
+			ResetTitleColor();
+			mResetTitleColor = false;
 		}
 	}
 }

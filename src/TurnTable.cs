@@ -465,8 +465,8 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
 
     private GameObject UpdateMeshChange(TurntableObject ttObj, CharacterCatalog.PrefabType prefabType, string id)
     {
-        CustomCharacterDataEx obj = ttObj.mCustomChar;
-        CostumeObjectMap prefabMap = mCatalog.GetPrefabsOfType(obj.mRigId, obj.mCharacterId, prefabType, mFilter);
+        CustomCharacterDataEx charData = ttObj.mCustomChar;
+        CostumeObjectMap prefabMap = mCatalog.GetPrefabsOfType(charData.mRigId, charData.mCharacterId, prefabType, mFilter);
         
         // The first prefab in the filtered map is the fallback when id is empty or not found; an
         // empty map throws here.
@@ -490,12 +490,12 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             newHairMesh.transform.parent = hairTransform.parent;
             GameUtils.ResetTransform(newHairMesh.transform, false);
             MeshRenderer renderer = newHairMesh.GetComponent<MeshRenderer>();
-            renderer.material.color = obj.mHairColor;
+            renderer.material.color = charData.mHairColor;
             // Replaced after the new mesh is parented so the hierarchy always has one hair part;
             // the lookup by leading name then finds the new one.
             Object.DestroyObject(hairTransform.gameObject);
 
-            obj.mHairCostumeId = id;
+            charData.mHairCostumeId = id;
             return newHairMesh;
         }
         else if (prefabType == CharacterCatalog.PrefabType.Head)
@@ -509,10 +509,10 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             newHeadMesh.transform.parent = oldHeadMesh.parent;
             GameUtils.ResetTransform(newHeadMesh.transform, false);
             MeshRenderer renderer = newHeadMesh.GetComponent<MeshRenderer>();
-            renderer.material.color = obj.mSkinColor;
+            renderer.material.color = charData.mSkinColor;
             Object.DestroyObject(oldHeadMesh.gameObject);
 
-            obj.mHeadCostumeId = id;
+            charData.mHeadCostumeId = id;
             return newHeadMesh;
         }
         else if (prefabType == CharacterCatalog.PrefabType.Body)
@@ -544,12 +544,12 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
                 // color.
                 if (mat.name.ToLower().IndexOf("skin") != -1)
                 {
-                    mat.color = obj.mSkinColor;
+                    mat.color = charData.mSkinColor;
                 }
                 else
                 {
                     // color for entire mesh
-                    mat.color = obj.mCostumeColor;
+                    mat.color = charData.mCostumeColor;
                 }
 
 				//copy materials back into the renderer
@@ -557,7 +557,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             }
 
             Object.DestroyObject(newSkin);
-            obj.mBodyCostumeId = id;
+            charData.mBodyCostumeId = id;
 
             // The returned object has already been destroyed.
             return newSkin;

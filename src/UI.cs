@@ -182,8 +182,8 @@ public class UI : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<TutorialMess
 		// Update the KillCount in the ingame UI prefab
 		if (mInGameMenu != null)
 		{
-			Transform transform = mInGameMenu.transform.FindChild("Screenshot/Panel/SquareContainer/KillCount");
-			UILabel label = transform.GetComponent<UILabel>();
+			Transform killCountTransform = mInGameMenu.transform.FindChild("Screenshot/Panel/SquareContainer/KillCount");
+			UILabel label = killCountTransform.GetComponent<UILabel>();
 			label.text = PointsManager.Instance.GetPoints().ToString();
 			mInGameMenu.SetState(InGame.State.Screenshot);
 		}

@@ -195,10 +195,10 @@ public class WeaponsTutorial : TutorialSubPanel, IHandle<TutorialMessage>, IHand
 
     private void AnimateDown()
     {
-        Vector3 endLocalPos = mHand.transform.position;
-        float restY = endLocalPos.y;
-        endLocalPos.y += yDist;
-        mHand.transform.position = endLocalPos;
+        Vector3 startPos = mHand.transform.position;
+        float restY = startPos.y;
+        startPos.y += yDist;
+        mHand.transform.position = startPos;
 
         // animate down
         if (mEnemy != null)
@@ -218,11 +218,11 @@ public class WeaponsTutorial : TutorialSubPanel, IHandle<TutorialMessage>, IHand
 
     private void Delay()
     {
-        Vector3 endLocalPos = mHand.transform.position;
+        Vector3 handPos = mHand.transform.position;
 
         if (mEnemy != null)
         {
-            mHand.transform.DOMoveY(endLocalPos.y, 0.25f).OnComplete(AnimateDown);
+            mHand.transform.DOMoveY(handPos.y, 0.25f).OnComplete(AnimateDown);
         }
         else 
         {

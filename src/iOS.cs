@@ -52,7 +52,7 @@ public class iOS : IMobile
 		mPoints = points;
 	}
 
-	private void SyncOfflineOfflineHighScores(int points) {}
+	private void SyncOfflineHighScores(int points) {}
 
 	public override void ShowLeaderboard()
 	{
