@@ -44,8 +44,7 @@ public class BasePanel : MonoBehaviour
 		GameObject go = GameObject.Find("RTTCamera");
 		if(go != null)
 		{
-			Camera cam = go.GetComponent<Camera>();
-			mRTTCamera = cam;
+			mRTTCamera = go.GetComponent<Camera>();
 
 			UITexture tex = gameObject.GetComponentInChildren<UITexture>();
 			if(tex != null)

@@ -162,7 +162,7 @@ public class Bow : Weapon
             return;
         }
 
-        GameObject obj = (GameObject)Object.Instantiate(prefab);
+        GameObject obj = Object.Instantiate(prefab);
         Weapon prefabWeapon = prefab.GetComponent<Weapon>();
         if (prefabWeapon != null && string.IsNullOrEmpty(prefabWeapon.GetResourcePath()) == false)
         {

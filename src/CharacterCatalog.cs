@@ -124,15 +124,13 @@ public class CharacterCatalog
 
         string defaultCostumeId = mManifest[rigId][characterId].Keys.First();
 
-		CustomCharacterData result = new CustomCharacterData{
+		return new CustomCharacterData{
 			mRigId = rigId,
 			mCharacterId = characterId,
 			mHeadCostumeId = defaultCostumeId,
 			mHairCostumeId = defaultCostumeId,
 			mBodyCostumeId = defaultCostumeId
 		};
-
-		return result;
 	}
 
     public CustomCharacterData GetDefaultCustomCharacterData()
@@ -173,13 +171,9 @@ public class CharacterCatalog
             return null;
         }
 
-        Transform result = null;
-
         string expectedName = kPrefabRootName[(int)prefabType];        
 
-        result = GameUtils.GetTransformWithName(costume.mPrefab.transform, expectedName, GameUtils.StringMatch.Leading);
-
-        return result;        
+        return GameUtils.GetTransformWithName(costume.mPrefab.transform, expectedName, GameUtils.StringMatch.Leading);
     }
 
     public static bool IsAnyItemSpecialOccasion(CustomCharacterData customChar)
@@ -267,11 +261,9 @@ public class CharacterCatalog
                     continue;
                 }
 
-                Transform prefabChild = null;                
-
                 string expectedName = kPrefabRootName[(int)prefabType];                
 
-                prefabChild = GameUtils.GetTransformWithName(costume.mPrefab.transform, expectedName, GameUtils.StringMatch.Leading);
+                Transform prefabChild = GameUtils.GetTransformWithName(costume.mPrefab.transform, expectedName, GameUtils.StringMatch.Leading);
 
                 if (prefabChild != null)
                 {

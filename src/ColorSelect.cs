@@ -11,7 +11,7 @@ public class ColorSelect : MonoBehaviour
 
     void Start()
     {
-        mColorSelectPanel = GameUtils.FindChildAndGetComponent<ColorSelectionPanel>(base.transform, "ColorSelectionPanel");
+        mColorSelectPanel = GameUtils.FindChildAndGetComponent<ColorSelectionPanel>(transform, "ColorSelectionPanel");
 
         NGUITools.SetActive(mColorSelectPanel.gameObject, false);
     }

@@ -19,7 +19,7 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
     {
         // Runs in Awake so the picker exists before SetMode can be called on a just-activated
         // panel.
-        Transform colorMapTrans = base.transform.FindChild("Background/ColorTexture");
+        Transform colorMapTrans = transform.FindChild("Background/ColorTexture");
         mColorPicker = colorMapTrans.GetComponent<UIColorPicker>();
     }
 
@@ -111,7 +111,7 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
         Game.Messenger.Publish(new MenuSoundMessage(MenuSoundMessage.Trigger.Primary));
 
         UpdateColor(mCurColor, true);
-        NGUITools.SetActive(base.gameObject, false);
+        NGUITools.SetActive(gameObject, false);
     }
 
     public void OnClickCancel()
@@ -119,7 +119,7 @@ public class ColorSelectionPanel : MonoBehaviour, IHandle<CloseColorSelectorMess
         Game.Messenger.Publish(new MenuSoundMessage(MenuSoundMessage.Trigger.Secondary));
 
         UpdateColor(mOriginalColor, false);
-        NGUITools.SetActive(base.gameObject, false);
+        NGUITools.SetActive(gameObject, false);
     }
 
     #endregion

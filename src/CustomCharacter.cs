@@ -22,8 +22,7 @@ public class CustomCharacter
 
     public void Add(CustomPartDef part)
     {
-        string id = part.PartId;
-        mParts.Add(id, part);
+        mParts.Add(part.PartId, part);
     }
     
     public Dictionary<string, CustomPartDef> Get()

@@ -60,7 +60,7 @@ public class CustomCharacterAssembler
         // if the prefab is valid, instantiate it
         if (baseModel != null)
         {
-            GameObject baseRigModel = (GameObject)Object.Instantiate(baseModel);
+            GameObject baseRigModel = Object.Instantiate(baseModel);
             baseRigModel.transform.parent = parentTransform;
             return baseRigModel; // the base character model we will assemble custom parts on
         }

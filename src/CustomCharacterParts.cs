@@ -119,7 +119,7 @@ public class BonePart : CustomPart
             Object.Destroy(oldBone.gameObject);// destroy alreayd existing part
         }
         
-        GameObject part = (GameObject)Object.Instantiate(mPrefab);
+        GameObject part = Object.Instantiate(mPrefab);
         AssignColor(part);
 
         // if we found a bone, attach the part to it.

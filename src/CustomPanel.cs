@@ -57,16 +57,16 @@ public class CustomPanel : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
         const string CTRL_ROOT = "Controls/";
         // Every lookup here expects the child to exist; a renamed child makes the later
         // .gameObject or component access throw.
-        mControls = base.transform.FindChild("Controls").gameObject; 
-        mIAPMenu = base.transform.FindChild("IAPMenu").gameObject;
-        mCostumeOptions = base.transform.FindChild(CTRL_ROOT + "CostumeButton/CostumeOptions").gameObject;
-        mFaceOptions = base.transform.FindChild(CTRL_ROOT + "FaceOptions").gameObject;
-        mHairLabel = base.transform.FindChild(CTRL_ROOT + "FaceOptions/FaceButton/HairLabel");
-        mCostumeLabel = base.transform.FindChild(CTRL_ROOT + "CostumeButton/CostumeOptions/CostumeLabel");
-        mSwatches[(int)Swatch.Hair] = base.transform.FindChild(CTRL_ROOT + "FaceOptions/HairSwatchOutline/HairSwatch");
-        mSwatches[(int)Swatch.Skin] = base.transform.FindChild(CTRL_ROOT + "FaceOptions/SkinSwatchOutline/SkinSwatch");
-        mSwatches[(int)Swatch.Costume] = base.transform.FindChild(CTRL_ROOT + "FaceOptions/CostumeSwatchOutline/CostumeSwatch");
-        mColorSelectorWindow = base.transform.FindChild(CTRL_ROOT + "ColorSelectorWindow");
+        mControls = transform.FindChild("Controls").gameObject; 
+        mIAPMenu = transform.FindChild("IAPMenu").gameObject;
+        mCostumeOptions = transform.FindChild(CTRL_ROOT + "CostumeButton/CostumeOptions").gameObject;
+        mFaceOptions = transform.FindChild(CTRL_ROOT + "FaceOptions").gameObject;
+        mHairLabel = transform.FindChild(CTRL_ROOT + "FaceOptions/FaceButton/HairLabel");
+        mCostumeLabel = transform.FindChild(CTRL_ROOT + "CostumeButton/CostumeOptions/CostumeLabel");
+        mSwatches[(int)Swatch.Hair] = transform.FindChild(CTRL_ROOT + "FaceOptions/HairSwatchOutline/HairSwatch");
+        mSwatches[(int)Swatch.Skin] = transform.FindChild(CTRL_ROOT + "FaceOptions/SkinSwatchOutline/SkinSwatch");
+        mSwatches[(int)Swatch.Costume] = transform.FindChild(CTRL_ROOT + "FaceOptions/CostumeSwatchOutline/CostumeSwatch");
+        mColorSelectorWindow = transform.FindChild(CTRL_ROOT + "ColorSelectorWindow");
 
         NGUITools.SetActive(mColorSelectorWindow.gameObject, false);
         NGUITools.SetActive(mIAPMenu, false);

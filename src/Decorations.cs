@@ -64,7 +64,7 @@ public class Decorations : MonoBehaviour
 		{
 			point=GameUtils.RandomPolarExterior(1.6f, 8f);
 		} while(IntersectsPumpkin(point, 1.2f));
-		GameObject pumpkin=(GameObject)Instantiate(prefabDeco);
+		GameObject pumpkin=Instantiate(prefabDeco);
 		pumpkin.isStatic=true;
 		pumpkin.transform.parent=transform;
 		pumpkin.transform.position=point;

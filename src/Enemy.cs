@@ -324,7 +324,7 @@ public class Enemy : MonoBehaviour
             --mProjectilesLeft;
         }
 
-        GameObject obj = (GameObject)Instantiate(ProjectilePrefab);
+        GameObject obj = Instantiate(ProjectilePrefab);
         GameObject parent = Game.Instance.EnemyProjectiles;
         if (parent != null)
         {
@@ -360,7 +360,7 @@ public class Enemy : MonoBehaviour
                 return;
             }
 
-            mStun = (GameObject)Instantiate(prefabs.PrefabStun);
+            mStun = Instantiate(prefabs.PrefabStun);
             mStun.transform.parent = transform;
             mStun.transform.localPosition = new Vector3(0.0f, StunHeight, 0.0f);
         }

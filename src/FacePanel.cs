@@ -25,12 +25,12 @@ public class FacePanel : BasePanel
     {
         UIWidget w = gameObject.GetComponentInChildren<UIWidget>();
         // Sizes the first child widget to the parent object before the buttons are looked up.
-        FitWidgetToParent(w, base.transform.parent.gameObject);
+        FitWidgetToParent(w, transform.parent.gameObject);
 
         // setup ui.
-        mSkinColorButton = base.transform.FindChild("ButtonSkinColor");
-        mHairColorButton = base.transform.FindChild("ButtonHairColor");
-        mColorSelectorWindow = base.transform.FindChild("ColorSelectorWindow");
+        mSkinColorButton = transform.FindChild("ButtonSkinColor");
+        mHairColorButton = transform.FindChild("ButtonHairColor");
+        mColorSelectorWindow = transform.FindChild("ColorSelectorWindow");
         mColorSelectorWindow.gameObject.SetActive(false);
 
         // Init runs before LoadFaces because LoadFaces reads mCharacterMenu and mRTTOrigin.
@@ -71,8 +71,7 @@ public class FacePanel : BasePanel
     {
         if (mHairColorButton != null)
         {
-            UISprite button =  mHairColorButton.GetComponent<UISprite>();
-            mSelectedColorButton = button;
+            mSelectedColorButton = mHairColorButton.GetComponent<UISprite>();
         }
 
         ToggleColorSelectWindow();
@@ -82,8 +81,7 @@ public class FacePanel : BasePanel
     {
         if (mSkinColorButton != null)
         {
-            UISprite button = mSkinColorButton.GetComponent<UISprite>();
-            mSelectedColorButton = button;
+            mSelectedColorButton = mSkinColorButton.GetComponent<UISprite>();
         }
 
         ToggleColorSelectWindow();
@@ -137,11 +135,7 @@ public class FacePanel : BasePanel
 
     private Transform GetHeadFromPrefab(GameObject prefab)
     {
-        Transform hturn = null;
-
-        hturn = GameUtils.GetTransformWithName(prefab.transform, "head", GameUtils.StringMatch.Leading);
-
-        return (hturn);
+        return GameUtils.GetTransformWithName(prefab.transform, "head", GameUtils.StringMatch.Leading);
     }
  
     private void LoadFaces()
@@ -164,7 +158,7 @@ public class FacePanel : BasePanel
             Transform t = p.transform;
             if (t != null)
             {
-                mHead = (GameObject)Instantiate(t.gameObject);
+                mHead = Instantiate(t.gameObject);
                 mHead.transform.parent = mRTTOrigin.transform;
                 GameUtils.ResetTransform(mHead.transform, false);
 

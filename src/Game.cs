@@ -35,7 +35,7 @@ public class Game
         // Pausing is refused while the hero is missing, dead or dying, so the death slow motion
         // set by OnHeroDeath cannot be overwritten by timeScale 0 or 1.
         Hero hero = Instance.Hero;
-        if (hero == null || (hero != null && hero.IsDeadOrDying())) // lock pause during death
+        if (hero == null || hero.IsDeadOrDying()) // lock pause during death
         {
             return;
         }
@@ -65,8 +65,7 @@ public class Game
         else if (lootType == LootManager.LootType.Arrows)
         {
             // Arrow loot assumes Init has set mHero and that the hero has a ranged weapon.
-            global::Hero.SelectedWeaponType type = global::Hero.SelectedWeaponType.Ranged;
-            Weapon rangedWeapon = mHero.GetWeapon(type);
+            Weapon rangedWeapon = mHero.GetWeapon(Hero.SelectedWeaponType.Ranged);
             int curAmmo = rangedWeapon.GetAmmoCount();
             int newCount = curAmmo + count;
 

@@ -18,8 +18,7 @@ public class GameBehaviour : MonoBehaviour,
 
     void Awake()
     {
-        bool enableDebug = Debug.isDebugBuild;
-        Dbg.SetDebugEnabled(enableDebug);
+        Dbg.SetDebugEnabled(Debug.isDebugBuild);
         Dbg.RegisterFilter(DebugFilters);
 
         GameObject hero = null;
@@ -27,7 +26,7 @@ public class GameBehaviour : MonoBehaviour,
         {
             // The hero is created in Awake so that Game.Init in the same Awake can find its
             // components.
-            hero = GameObject.Instantiate(Hero01) as GameObject;   
+            hero = GameObject.Instantiate(Hero01);   
         }
 
         Game.Instance.Init(hero);

@@ -228,9 +228,8 @@ public class GameOverMenu : MenuBase, IHandle<IncentiveCompleteMessage>
     public void Handle(IncentiveCompleteMessage msg)
     {
         //if any, show the number of coins earned as a temporary fx.
-        int c = msg.mCoinCount;
         NGUITools.SetActive(mCoinRewardsLabel.gameObject, true);
-        mCoinRewardsLabel.text = "+" + c;
+        mCoinRewardsLabel.text = "+" + msg.mCoinCount;
         float y = mCoinRewardsLabel.transform.position.y;
         // Example: a label at y 0.4 drifts to 0.15 over 2.9 seconds, then finishes scaling at 3
         // seconds and is hidden.

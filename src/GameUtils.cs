@@ -57,7 +57,7 @@ public class GameUtils
         Transform child = transform.FindChild(name);
         if (child == null)
         {
-            return (T)null;
+            return null;
         }
 
         return child.GetComponent<T>();
@@ -147,8 +147,7 @@ public class GameUtils
             return null;
         }
 
-        Enemy enemy = obj.GetComponent<Enemy>();
-        return enemy;
+        return obj.GetComponent<Enemy>();
     }
     #endregion
 
@@ -238,7 +237,7 @@ public class GameUtils
         GameObject resource = Resources.Load(resourcePath) as GameObject;
         if (resource != null)
         {
-            GameObject obj = GameObject.Instantiate(resource) as GameObject;
+            GameObject obj = GameObject.Instantiate(resource);
             if (obj != null)
             {
                 // parent must be non-null here, unlike CreateWeaponModel. Parenting comes before
@@ -256,7 +255,7 @@ public class GameUtils
         GameObject resource = Resources.Load(weapon.GetResourcePath()) as GameObject;
         if (resource != null)
         {
-            GameObject obj = GameObject.Instantiate(resource) as GameObject;
+            GameObject obj = GameObject.Instantiate(resource);
             // With no parent, the weapon stays at the scene root.
             if (parent != null)
             {
@@ -288,8 +287,7 @@ public class GameUtils
             return null;
         }
         
-        Hero hero = obj.transform.parent.GetComponent<Hero>();
-        return hero;
+        return obj.transform.parent.GetComponent<Hero>();
     }
     
 

@@ -13,7 +13,7 @@ public class Ground : MonoBehaviour
     {
         GameObject groundPrefab = Resources.Load("models/env/ground_tess") as GameObject;
 
-        mGround = (GameObject)GameObject.Instantiate(groundPrefab);
+        mGround = GameObject.Instantiate(groundPrefab);
         mGround.AddComponent<BoxCollider>();
         // A random rotation varies how the ground looks between runs.
         mGround.transform.Rotate(Vector3.up, UnityEngine.Random.Range(0f, 360f));

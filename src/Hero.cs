@@ -125,7 +125,6 @@ public class Hero : MonoBehaviour,
 	{
 		ShutdownWeapons();
         Game.Messenger.Unsubscribe(this);
-		return;
 	}
 
 
@@ -257,7 +256,7 @@ public class Hero : MonoBehaviour,
 	void InitWeapons()
 	{
 		// Sword (melee weapon)
-		GameObject sword = (GameObject)Object.Instantiate(Game.Instance.Items.SwordPrefab);
+		GameObject sword = Object.Instantiate(Game.Instance.Items.SwordPrefab);
         // The Weapon component is read from the prefab, not the instance, and passed with the new
         // object to build its model.
         Weapon weapon = Game.Instance.Items.SwordPrefab.GetComponent<Weapon>();
@@ -266,7 +265,7 @@ public class Hero : MonoBehaviour,
 		mWeapons[0].SetActive(false);
 		
 		// Bow & Arrow (ranged weapon)
-		GameObject bow = (GameObject)Object.Instantiate(Game.Instance.Items.BowPrefab);
+		GameObject bow = Object.Instantiate(Game.Instance.Items.BowPrefab);
 		weapon = Game.Instance.Items.BowPrefab.GetComponent<Weapon>();
 		GameUtils.CreateWeaponModel(bow, weapon);
 		mWeapons[1] = bow;
@@ -344,9 +343,7 @@ public class Hero : MonoBehaviour,
         }
 
         Shield shield = attachPoint.GetComponentInChildren<Shield>();
-        bool hasShield = (shield != null);
-
-        return hasShield;
+        return shield != null;
     }
 
     void CreateShield()
@@ -364,7 +361,7 @@ public class Hero : MonoBehaviour,
             GameObject shieldPrefab = Game.Instance.Items.ShieldPrefab;
             if (shieldPrefab != null)
             {
-                GameObject shield = (GameObject)Object.Instantiate(shieldPrefab);
+                GameObject shield = Object.Instantiate(shieldPrefab);
                 shield.transform.parent = leftHand;
                 Weapon weapon = shield.GetComponent<Weapon>();
                 GameUtils.CreateWeaponModel(shield, weapon);
@@ -662,7 +659,7 @@ public class Hero : MonoBehaviour,
         // Weapon attack
         if (mWeapon != null)
         {
-			string anim = mWeapon.OnInputUp(msg.mPosition, base.transform.localRotation, mSpecialState == HeroChargeMessage.ChargeState.Active);
+			string anim = mWeapon.OnInputUp(msg.mPosition, transform.localRotation, mSpecialState == HeroChargeMessage.ChargeState.Active);
 			if (anim != string.Empty)
 			{
                 PlayAnim(anim);
@@ -1052,7 +1049,7 @@ public class Hero : MonoBehaviour,
         {
             if (mWeapon.Type == Weapon.WeaponType.Range)
             {
-                string anim = mWeapon.OnInputUp(Vector3.zero, base.transform.localRotation, true);
+                string anim = mWeapon.OnInputUp(Vector3.zero, transform.localRotation, true);
 				if (anim != string.Empty)
                 {
                     PlayAnim(anim);
@@ -1087,7 +1084,7 @@ public class Hero : MonoBehaviour,
 
         mShuffleAnim.SetAngle(angle);
 
-		base.transform.localRotation = Quaternion.AngleAxis(angle, Vector3.up);
+		transform.localRotation = Quaternion.AngleAxis(angle, Vector3.up);
 	}
 
 

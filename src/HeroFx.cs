@@ -40,7 +40,7 @@ public class HeroFx : MonoBehaviour
       {
         if (SwipeQuad)
         {
-          mQuad = Instantiate(SwipeQuad) as GameObject;
+          mQuad = Instantiate(SwipeQuad);
           
           // Initialize alpha.
           mAlpha = kMaxAlpha;
@@ -57,7 +57,7 @@ public class HeroFx : MonoBehaviour
       {
         if (SwirlQuad)
         {
-          mQuad = Instantiate(SwirlQuad) as GameObject;
+          mQuad = Instantiate(SwirlQuad);
           
           // Move at a good height.
           mQuad.transform.position = new Vector3(0, 1, 0);
@@ -223,7 +223,7 @@ public class HeroFx : MonoBehaviour
   {
     // Each jab spawns a new object that this class never destroys; JabQuad must be assigned or
     // Instantiate throws.
-    GameObject jabEff = Instantiate(JabQuad) as GameObject;
+    GameObject jabEff = Instantiate(JabQuad);
     jabEff.transform.position = msg.mPosition;
   }
 

@@ -59,7 +59,7 @@ public class IAPMenu : MonoBehaviour
     /// </summary>
     public void OnClick()
     {
-        GameObject go = NGUITools.AddChild(base.transform.root.gameObject, PrefabConfirmUnlock.gameObject);
+        GameObject go = NGUITools.AddChild(transform.root.gameObject, PrefabConfirmUnlock.gameObject);
         if(go == null)
         {
             return;

@@ -109,18 +109,18 @@ public class LootAnimator : MonoBehaviour,
         GameObject   lootIcon   = NGUITools.AddChild(mLootIconRoot.gameObject, PrefabLootIcon);
         if (lootIcon != null)
         {
-            LootAnimator.LootData data = null;
+            LootData data = null;
             switch (msg.mLootType)
             {
                 case LootManager.LootType.Coins:
                 {
-                    data = new LootAnimator.CoinLoot();
+                    data = new CoinLoot();
                 }
                 break;
 
                 case LootManager.LootType.Arrows:
                 {
-                    data = new LootAnimator.ArrowLoot();
+                    data = new ArrowLoot();
                 }
                 break;
             }

@@ -74,5 +74,5 @@ public class LootIcon : MonoBehaviour
     /// <summary>
     /// Defaults to 1 until Set runs.
     /// </summary>
-    int         mValue  = +1;
+    int         mValue  = 1;
 }

@@ -55,7 +55,7 @@ public class LootManager : MonoBehaviour, IHandle<EnemyDieMessage>
         Vector3 lootPos = msg.mEnemy.transform.localPosition;
 
         // The coin prefab is used for both loot types; the message carries the type.
-        GameObject lootObject = (GameObject)UnityEngine.GameObject.Instantiate(PrefabCoin);
+        GameObject lootObject = UnityEngine.GameObject.Instantiate(PrefabCoin);
         lootObject.transform.localPosition = lootPos;
 
         bool wantsArrows = UnityEngine.Random.Range(0, 2) != 0;

@@ -62,7 +62,7 @@ public class MainMenu : MenuBase
 
 		Occasion occasion = OccasionManager.Instance.GetCurrentOccasion();
 		// The graphic is shown only while an occasion is current, and hidden when none is.
-		NGUITools.SetActive( occasionRoot.gameObject, ( occasion != null ) ? true : false );
+		NGUITools.SetActive( occasionRoot.gameObject, occasion != null );
 	}
 
 	public void OnButton()

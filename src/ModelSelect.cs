@@ -81,13 +81,13 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
     /// </summary>
     void Awake()
     {
-        mIAP = base.transform.FindChild("IAP");
+        mIAP = transform.FindChild("IAP");
         NGUITools.SetActive(mIAP.gameObject, false);
 
-        mSwatchGroup.Init(base.transform);
+        mSwatchGroup.Init(transform);
 
-        mFace = base.transform.FindChild("Image_Face");
-        mShirt = base.transform.FindChild("Image_Shirt");
+        mFace = transform.FindChild("Image_Face");
+        mShirt = transform.FindChild("Image_Shirt");
     }
     
     void Start()
@@ -97,7 +97,7 @@ public class ModelSelect : MonoBehaviour, IHandle<CharacterMenuMessages.Selected
         NGUITools.SetActive(mShirt.gameObject, false);
 
         // setup ui.
-        Transform t = base.transform.FindChild("ItemIndex");
+        Transform t = transform.FindChild("ItemIndex");
         mItemIndex = t.GetComponent<UILabel>();
 
         CharacterMenu menu = t.GetComponentInParent<CharacterMenu>();

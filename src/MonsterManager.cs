@@ -241,7 +241,7 @@ public class MonsterManager : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<
         }
         else
         {
-            monsterObject = (GameObject)Instantiate(prefab);
+            monsterObject = Instantiate(prefab);
         }
 
         // The pool returns null when every pooled object of this type is active or the pool has no

@@ -61,7 +61,7 @@ public class MonsterPool
             List<GameObject> monsterList = sInstance.mMonsterMap[pair.Key];
             if (monsterList.Count < sInstance.mPoolSize)
             {
-                GameObject go = (GameObject)UnityEngine.GameObject.Instantiate(pair.Value);
+                GameObject go = UnityEngine.GameObject.Instantiate(pair.Value);
                 go.transform.parent = sInstance.mParent;
                 go.SetActive(false);
                 monsterList.Add(go);

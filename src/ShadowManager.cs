@@ -118,9 +118,7 @@ IHandle<ShadowQualityMessage>
 
         foreach (GameObject enemy in enemies)
         {
-            Transform xfrm = enemy.transform;
-
-            UpdateObjectShadowSettings(xfrm, settings);
+            UpdateObjectShadowSettings(enemy.transform, settings);
         }
     }
 

@@ -17,12 +17,12 @@ public class SkullPanel : MonoBehaviour
 
     void Start()
     {
-        mFaceTab = base.transform.FindChild("FaceTab");
-        mCostumeTab = base.transform.FindChild("CostumeTab");
-        mColorTab = base.transform.FindChild("ColorTab");
+        mFaceTab = transform.FindChild("FaceTab");
+        mCostumeTab = transform.FindChild("CostumeTab");
+        mColorTab = transform.FindChild("ColorTab");
 
         // Configure Selection Container
-        Transform t = base.transform.FindChild("SelectionContainer");
+        Transform t = transform.FindChild("SelectionContainer");
         mSelectionContainer = t.GetComponent<SelectionContainer>();
         
         OnFaceTab();

@@ -41,7 +41,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
     /// <summary>
     /// 2*PI / 8, so neighbouring models sit PI/4 apart, matching the steps in kFixedAngles.
     /// </summary>
-    private static float kIncAngle = (float)(MathUtils.TWO_PI) / kMaxDisplayedObjects;
+    private static float kIncAngle = MathUtils.TWO_PI / kMaxDisplayedObjects;
 
     private CharacterCatalog mCatalog;
     private CharacterFilter mFilter;
@@ -93,14 +93,12 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
 
     private void CreateModels()
     {
-        CharacterCatalog.CharacterDefList characterDefList = new CharacterCatalog.CharacterDefList();
-        characterDefList = mCatalog.GetCharacterDefList();
+        CharacterCatalog.CharacterDefList characterDefList = mCatalog.GetCharacterDefList();
 
-        int numModelsCreated = 0;
         // The first model starts at PI (front and center) and each later one is PI/4 further on,
         // so with four characters the angles are PI, 1.25PI, 1.5PI, 1.75PI. mObjects therefore
         // stays sorted by ascending angle, which UpdateTurnTable relies on.
-        float curTurnAngle = (float)(MathUtils.PI);
+        float curTurnAngle = MathUtils.PI;
         foreach (var characterDef in characterDefList)
         {
             GameObject obj = GetFirstGameObject(characterDef.mRigId, characterDef.mCharId);
@@ -131,7 +129,6 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             mObjects.Add(newObj);
 
             curTurnAngle += kIncAngle;
-            numModelsCreated++;
         }
     }//CreateModels
 
@@ -211,8 +208,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
         bool isCostumeEntitled = (isCustomEntitled || isInspiredAllowed);
         if (isCostumeEntitled)
         {
-            int curCostumeIndex = string.Compare(curCostumeId, configCostumeId, true);
-            if (curCostumeIndex != 0)
+            if (string.Compare(curCostumeId, configCostumeId, true) != 0)
             {
                 UpdateMeshChange(hero, prefabType, configCostumeId);
             }
@@ -234,9 +230,8 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             return true;
         }
 
-        string occassionId = (occasion != null) ? occasion.mId : string.Empty;
-        var occassionIndex = string.Compare(occassionId, occasionPrefix, true);
-        if (occassionIndex != 0)
+        string occasionId = (occasion != null) ? occasion.mId : string.Empty;
+        if (string.Compare(occasionId, occasionPrefix, true) != 0)
         {
             return false;
         }
@@ -326,7 +321,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
         {
             // Angles outside 0..2*PI are clamped, so a model far off either side is treated as
             // sitting at that edge.
-            float curAngle = Mathf.Clamp(mSnapTurntableObject.mAngle, 0.0f, (float)MathUtils.TWO_PI);
+            float curAngle = Mathf.Clamp(mSnapTurntableObject.mAngle, 0.0f, MathUtils.TWO_PI);
             int curDir = (curAngle < MathUtils.PI) ? 1 : -1;
             int newDir;
 
@@ -334,14 +329,14 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             float turnChange = dtSec * curDir;
             UpdateTurnTable(turnChange);
 
-            curAngle = Mathf.Clamp(mSnapTurntableObject.mAngle, 0.0f, (float)MathUtils.TWO_PI);
+            curAngle = Mathf.Clamp(mSnapTurntableObject.mAngle, 0.0f, MathUtils.TWO_PI);
             newDir = (curAngle < MathUtils.PI) ? 1 : -1;
 
             // The direction flipped, so this step overshot PI; the remaining difference is applied
             // back to land exactly on PI and the snap ends.
             if ((curDir + newDir) == 0)
             {
-                float diffAngle = Mathf.Abs(curAngle - (float)(MathUtils.PI));
+                float diffAngle = Mathf.Abs(curAngle - MathUtils.PI);
                 turnChange = diffAngle * newDir;
                 UpdateTurnTable(turnChange);
                 mSnapTurntableObject = null;
@@ -362,7 +357,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
                 continue;
             }
 
-            float diffAngle = Mathf.Abs((float)(MathUtils.PI) - obj.mAngle);
+            float diffAngle = Mathf.Abs(MathUtils.PI - obj.mAngle);
             if (diffAngle < minAngle)
             {
                 retValue = obj;
@@ -383,7 +378,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
     private void SetTurntableObjectPosition(TurntableObject obj)
     {
 
-        float angle = Mathf.Clamp(obj.mAngle, 0.0f, (float)MathUtils.TWO_PI);
+        float angle = Mathf.Clamp(obj.mAngle, 0.0f, MathUtils.TWO_PI);
 
         // An ellipse halved in depth: at angle PI, x = 0 and z = -radius/2, so the front model
         // sits in front of the origin.
@@ -393,7 +388,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
 
         Vector3 objPos = mOrigin + off;
         // Rotates the model to face the camera at PI; at angle PI the rotation is zero.
-        Quaternion objRot = Quaternion.AxisAngle(Vector3.up, -angle + (float)(MathUtils.PI));
+        Quaternion objRot = Quaternion.AxisAngle(Vector3.up, -angle + MathUtils.PI);
 
         obj.mObject.transform.position = objPos;
         obj.mObject.transform.localRotation = objRot;
@@ -421,13 +416,13 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
         {
             // Fades out toward the back: at angle 0 the level is -1, at PI/4 it is 0, at PI/2 it
             // is 1.
-            lightLevel = (4.0f / (float)(MathUtils.PI)) * angle - 1.0f;
+            lightLevel = (4.0f / MathUtils.PI) * angle - 1.0f;
         }
         else if (angle > 3.0f * MathUtils.HALF_PI)
         {
             // Mirrors the rear fade: at 3*PI/2 the level is 1, at 7*PI/4 it is 0, at 2*PI it is
             // -1.
-            lightLevel = (-4.0f / (float)(MathUtils.PI)) * angle + 7.0f;
+            lightLevel = (-4.0f / MathUtils.PI) * angle + 7.0f;
         }
 
         List<Transform> parts = new List<Transform>();
@@ -486,7 +481,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             {
                 return null;
             }
-            GameObject newHairMesh = GameObject.Instantiate(curMeshPrefab) as GameObject;
+            GameObject newHairMesh = GameObject.Instantiate(curMeshPrefab);
             newHairMesh.transform.parent = hairTransform.parent;
             GameUtils.ResetTransform(newHairMesh.transform, false);
             MeshRenderer renderer = newHairMesh.GetComponent<MeshRenderer>();
@@ -505,7 +500,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
             {
                 return null;
             }
-            GameObject newHeadMesh = GameObject.Instantiate(curMeshPrefab) as GameObject;
+            GameObject newHeadMesh = GameObject.Instantiate(curMeshPrefab);
             newHeadMesh.transform.parent = oldHeadMesh.parent;
             GameUtils.ResetTransform(newHeadMesh.transform, false);
             MeshRenderer renderer = newHeadMesh.GetComponent<MeshRenderer>();
@@ -523,7 +518,7 @@ public class TurnTable : MonoBehaviour, IHandle<CharacterMenuMessages.MeshChange
                 return null;
             }
 
-            GameObject newSkin = GameObject.Instantiate(curMeshPrefab) as GameObject;
+            GameObject newSkin = GameObject.Instantiate(curMeshPrefab);
             SkinnedMeshRenderer newSkinMesh = newSkin.GetComponent<SkinnedMeshRenderer>();
             SkinnedMeshRenderer cachedSkinMesh = curMeshTransform.GetComponentInChildren<SkinnedMeshRenderer>();
 
