@@ -276,7 +276,7 @@ public class Android : IMobile
 }
 
 /// <summary>
-/// Unityads wrapper.
+/// Unity Ads wrapper.
 /// Singleton.
 /// </summary>
 public class UnityAdManager

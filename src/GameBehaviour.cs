@@ -57,7 +57,7 @@ public class GameBehaviour : MonoBehaviour,
 
     void Update()
     {
-        // Ads are advanced by the game's scaled time from TimeManager, not by Unity's frame delta.
+        // Ads are advanced by TimeManager's dtSec (unscaled, zero while paused), not by Unity's frame delta.
         UnityAdManager.Instance.Update(TimeManager.Instance.dtSec);
     }
 

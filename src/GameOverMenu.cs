@@ -130,8 +130,8 @@ public class GameOverMenu : MenuBase, IHandle<IncentiveCompleteMessage>
 
     private void Update()
     {
-        // Both run on the game's own delta time, so counting follows TimeManager rather than
-        // Unity's frame time.
+        // The coin counter runs on TimeManager's dtSec rather than Unity's frame time; the
+        // screenshot viewer reads Time.deltaTime itself.
         mCoinCounter.Update(TimeManager.Instance.dtSec);
         mScreenshotViewer.Update();
     }

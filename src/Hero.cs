@@ -81,7 +81,7 @@ public class Hero : MonoBehaviour,
     /// Indexed by SelectedWeaponType: slot 0 holds the sword, slot 1 the bow. Count is not a valid
     /// index.
     /// </summary>
-    GameObject[] mWeapons = new GameObject[2];
+    GameObject[] mWeapons = new GameObject[(int)SelectedWeaponType.Count];
 
     Weapon       mWeapon = null;
     Transform    mShield = null;
@@ -261,15 +261,15 @@ public class Hero : MonoBehaviour,
         // object to build its model.
         Weapon weapon = Game.Instance.Items.SwordPrefab.GetComponent<Weapon>();
         GameUtils.CreateWeaponModel(sword, weapon);
-		mWeapons[0] = sword;
-		mWeapons[0].SetActive(false);
+		mWeapons[(int)SelectedWeaponType.Melee] = sword;
+		mWeapons[(int)SelectedWeaponType.Melee].SetActive(false);
 		
 		// Bow & Arrow (ranged weapon)
 		GameObject bow = Object.Instantiate(Game.Instance.Items.BowPrefab);
 		weapon = Game.Instance.Items.BowPrefab.GetComponent<Weapon>();
 		GameUtils.CreateWeaponModel(bow, weapon);
-		mWeapons[1] = bow;
-        mWeapons[1].SetActive(false);
+		mWeapons[(int)SelectedWeaponType.Ranged] = bow;
+        mWeapons[(int)SelectedWeaponType.Ranged].SetActive(false);
 	}
 
 
@@ -1115,10 +1115,10 @@ public class Hero : MonoBehaviour,
             float defense = mDefense.Get();
             // Refills at DefenseRechargeRate per second only while not defending. Example: 15 per
             // second over 0.5 s adds 7.5, capped at 100.
-            if (defense < 100.0f)
+            if (defense < kDefaultMaxDefense)
             {
                 defense += DefenseRechargeRate * TimeManager.Instance.dtSec;
-                defense = Mathf.Min(defense, 100.0f);
+                defense = Mathf.Min(defense, kDefaultMaxDefense);
                 mDefense.Set(defense);
                 Game.Messenger.Publish(new HeroStatMessage(mDefense));
             }

@@ -264,7 +264,7 @@ public class InGame : MenuBase,
 		        // its low animation.
 		        bool low = stat.Get() <= 25.0f;
 		        Healthbar healthbar = mHealth.GetComponent<Healthbar>();
-		        healthbar.Animate(low, 2);
+		        healthbar.Animate(low, (int)Healthbar.Target.Background);
 				break;
 
 			case HeroStatType.Charge:

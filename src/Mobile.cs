@@ -65,7 +65,7 @@ public class Mobile : MonoBehaviour
 			mMobileImpl.SetLeaderboardId(LeaderboardId);
 		}
 
-		// The store check: connects to billing and looks up what the player owns.
+		// Connects to billing and looks up what the player owns.
 		mIAP = new MobileIAP();
 		mIAP.Init();
 	}

@@ -414,7 +414,7 @@ public class MonsterManager : MonoBehaviour, IHandle<HeroDeathMessage>, IHandle<
 
             float sqDist = GameUtils.GetSqDistToHero(enemy);
             // Kill radius is 2.8 units from the hero; 2.8 squared is 7.84.
-            if (sqDist <= 7.8399997f)
+            if (sqDist <= 2.8f * 2.8f)
             {
                 KillEnemy(enemy, msg.mWeapon);
                 numKilled++;

@@ -44,8 +44,8 @@ public class Tutorial
     {
         if (!PlayerPrefs.HasKey(kPrefKey))
         {
-            // A fresh install starts at 0, which is Stage.Jab.
-            PlayerPrefs.SetInt(kPrefKey, 0);
+            // A fresh install starts at Stage.Jab.
+            PlayerPrefs.SetInt(kPrefKey, (int)Stage.Jab);
         }
     }
 
@@ -53,7 +53,7 @@ public class Tutorial
     {
         if (PlayerPrefs.HasKey(kPrefKey))
         {
-            PlayerPrefs.SetInt(kPrefKey, 0);
+            PlayerPrefs.SetInt(kPrefKey, (int)Stage.Jab);
         }
         else
         {

@@ -26,7 +26,7 @@ public class CursorState
     // return true when done
     public bool Update(float dtSec)
     {
-        // Updated with a trigger of 1.0, independent of mDuration.
+        // Updated at a time scale of 1.0, independent of mDuration.
         bool done = mTimer.Update(dtSec, 1.0f);
         float percentage = mTimer.GetElapsedPercentage();
         Vector3 lerped = Vector3.Lerp(mStart, mEnd, percentage);
