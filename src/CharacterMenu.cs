@@ -56,8 +56,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 		 * Get our turn table ready
 		 */
 		mTurnTable = GameObject.Find("TurnTableCenter");
-		TurnTable ttcomp = mTurnTable.GetComponent<TurnTable>();
-		ttcomp.Init(mCat, mCfg, mFilter);
+		TurnTable turnTable = mTurnTable.GetComponent<TurnTable>();
+		turnTable.Init(mCat, mCfg, mFilter);
 		// Activation waits until the end of the first frame, after Init has run.
 		StartCoroutine("ActivateTurntable");
 
@@ -83,8 +83,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 	{
 		yield return new WaitForEndOfFrame();
 
-		TurnTable comp = mTurnTable.GetComponent<TurnTable>();
-		comp.Activate(true);
+		TurnTable turnTable = mTurnTable.GetComponent<TurnTable>();
+		turnTable.Activate(true);
 	}
 
 	public void OnDestroy()
@@ -94,8 +94,8 @@ public class CharacterMenu : MenuBase, IHandle<CharacterMenuMessages.SelectedCha
 
 		if (mTurnTable != null)
 		{
-			TurnTable comp = mTurnTable.GetComponent<TurnTable>();
-			comp.Activate(false);
+			TurnTable turnTable = mTurnTable.GetComponent<TurnTable>();
+			turnTable.Activate(false);
 		}
 
 		if (mCfg != null)
